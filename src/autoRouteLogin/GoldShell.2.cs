@@ -1,0 +1,6 @@
+namespace autoRouteLogin
+{
+	public partial class GoldShell
+	{
+	}
+}
