@@ -1,5 +1,4 @@
 using quaveDor.Communicator;
-using quaveDor.Utils;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1288,6 +1288,8 @@ namespace quaveDor
 
                     try
                     {
+                        try
+                        {
                         SetdataGridViewRow(rowIndex, 1, "扫描GoldShell");
                         communicateInfo = await new autoRouteLogin.GoldShell().GetInfo(rowIndex, ip);
                         // An empty model means GoldShell did not recognise the machine. A null
@@ -1408,6 +1410,12 @@ namespace quaveDor
                             SetdataGridViewRow(rowIndex, 31, communicateInfo.mac);
                             SetdataGridViewRow(rowIndex, 43, communicateInfo.ledcontrol);
                         }
+                        }
+                        catch (Exception ex)
+                        {
+                            // The GoldShell probe fails on any other kind; the WhatMiner probe still runs.
+                            Console.WriteLine(ex.Message);
+                        }
 
                         {
                             SetdataGridViewRow(rowIndex, 1, "扫描WhatMiner");
@@ -1475,7 +1483,7 @@ namespace quaveDor
                     }
                     catch
                     {
-                        // Reached only when a fallback probe throws. A machine that answers ping
+                        // Reached only when the WhatMiner probe throws. A machine that answers ping
                         // but has no model is marked as a read failure, and one that does not
                         // answer ping is marked unreachable.
                         if (pingRes)

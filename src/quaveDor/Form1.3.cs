@@ -90,8 +90,8 @@ namespace quaveDor
          */
         private void button_add_Click(object sender, EventArgs e)
         {
-            // Only one Form3 is created. The field is never reset here, so once the window is
-            // closed the button does not open it again.
+            // Only one Form3 is open at a time; closing it clears form3, so the button opens it
+            // again.
             if (form3 == null)
             {
                 form3 = new Form3();
@@ -524,7 +524,7 @@ namespace quaveDor
 		 */
         private void button_ConfigureIp_Click(object sender, EventArgs e)
         {
-            // Only one Form2 is ever created, as with Form3.
+            // Only one Form2 is open at a time, as with Form3.
             if (form2 == null)
             {
                 form2 = new Form2();

@@ -18,7 +18,6 @@ using NPOI.Util;
 using System.Collections.Concurrent;
 using OpenQA.Selenium;
 using OpenQA.Selenium.Chrome;
-using OpenQA.Selenium.DevTools.V135.Page;
 using ServiceStack;
 using quaveDor.Communicator;
 

@@ -207,7 +207,7 @@ namespace quaveDor
 			this.dataGridView1.AlternatingRowsDefaultCellStyle = dataGridViewCellStyle;
 			this.dataGridView1.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right)));
 			this.dataGridView1.BackgroundColor = SystemColors.ButtonHighlight;
-			this.dataGridView1.BorderStyle = BorderStyle.Fixed3D;
+			this.dataGridView1.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
 			dataGridViewCellStyle2.Alignment = DataGridViewContentAlignment.MiddleCenter;
 			dataGridViewCellStyle2.BackColor = SystemColors.Control;
 			dataGridViewCellStyle2.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, 134);
@@ -1177,7 +1177,7 @@ namespace quaveDor
 			this.textBox_Update.Size = new Size(25, 21);
 			this.textBox_Update.TabIndex = 78;
 			this.textBox_Update.Text = "5";
-			this.textBox_Update.TextAlign = HorizontalAlignment.Center;
+			this.textBox_Update.TextAlign = System.Windows.Forms.HorizontalAlignment.Center;
 			this.textBox_Update.TextChanged += new EventHandler(this.textBox_Update_TextChanged);
 			this.label19.AutoSize = true;
 			this.label19.Location = new Point(565, 182);

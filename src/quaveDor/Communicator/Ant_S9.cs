@@ -487,6 +487,30 @@ namespace quaveDor.Communicator
                 bytesArray.Add(bufferBytes);
             }
             #endregion
+
+            /// <summary>
+            /// Sends the fields and files set so far to requestUrl as multipart/form-data and
+            /// returns the answer's body.
+            /// </summary>
+            public string Upload(string requestUrl, ICredentials credentials)
+            {
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(requestUrl);
+                request.Method = "POST";
+                request.ContentType = "multipart/form-data; boundary=" + boundary;
+                request.Credentials = credentials;
+                request.Timeout = 600000;
+                byte[] requestBytes = MergeContent();
+                request.ContentLength = requestBytes.Length;
+                using (Stream stream = request.GetRequestStream())
+                {
+                    stream.Write(requestBytes, 0, requestBytes.Length);
+                }
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream(), encoding))
+                {
+                    return reader.ReadToEnd();
+                }
+            }
         }
 
         #endregion
