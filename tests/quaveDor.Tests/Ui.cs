@@ -160,6 +160,11 @@ namespace quaveDor.Tests
         // is no longer a scanning one.
         public void Run(Button button, Label label, params int[] rows)
         {
+            Run(button, label, true, rows);
+        }
+
+        public void Run(Button button, Label label, bool waitStatus, params int[] rows)
+        {
             Select(rows);
             Ui.Run(() =>
             {
@@ -170,11 +175,11 @@ namespace quaveDor.Tests
                 }
             });
             Ui.Click(button);
-            Ui.WaitUntil(() => label.Text == rows.Length + "/" + rows.Length && rows.All(r =>
+            Ui.WaitUntil(() => label.Text == rows.Length + "/" + rows.Length && Form.button_scan.Enabled && (!waitStatus || rows.All(r =>
             {
                 string status = Convert.ToString(Form.dataGridView1.Rows[r].Cells[1].Value);
                 return !status.StartsWith("正在") && !status.StartsWith("扫描") && !status.StartsWith("准备");
-            }), 120, () => label.Text + " " + string.Join(",", rows.Select(r => Convert.ToString(Form.dataGridView1.Rows[r].Cells[1].Value))));
+            })), 120, () => label.Text + " " + string.Join(",", rows.Select(r => Convert.ToString(Form.dataGridView1.Rows[r].Cells[1].Value))));
         }
 
         public void ScanSelected(params int[] rows)
