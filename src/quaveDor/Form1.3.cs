@@ -322,9 +322,6 @@ namespace quaveDor
                 Object obj = dataGridView1.Rows[rowIndex].Cells[0].Value;
                 string ip = obj.ToString();
                 ThreadEntry threadEntry = new ThreadEntry(I, ip, length, rowIndex);
-                ThreadPool.SetMaxThreads(1000, 1000);
-                ThreadPool.SetMinThreads(70, 70);
-                ThreadPool.QueueUserWorkItem(new WaitCallback(ScanSelectedGetinfo), threadEntry);
                 SetdataGridViewRow(rowIndex, 1, "正在扫描");
                 SetdataGridViewRow(rowIndex, 2, "");
                 SetdataGridViewRow(rowIndex, 3, "");
@@ -372,6 +369,11 @@ namespace quaveDor
                 SetdataGridViewRow(rowIndex, 33, "");
                 SetdataGridViewRow(rowIndex, 34, "");
                 SetdataGridViewRow(rowIndex, 35, "");
+                // Queued only once the row is cleared, so a quick answer is not wiped by the
+                // clearing.
+                ThreadPool.SetMaxThreads(1000, 1000);
+                ThreadPool.SetMinThreads(70, 70);
+                ThreadPool.QueueUserWorkItem(new WaitCallback(ScanSelectedGetinfo), threadEntry);
                 CurrScanSelectednum++;
                 // At most 250 scans may be pending. ScanSelectedGetinfo is expected to decrement
                 // CurrScanSelectednum and to raise ScanSelectedTotalnum up to length.
