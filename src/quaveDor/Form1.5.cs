@@ -514,8 +514,9 @@ namespace quaveDor
             try
             {
                 // webServer can be null if the server was never created, and a failure while
-                // stopping it is only logged so that closing goes ahead.
-                if (webServer != null)
+                // stopping it is only logged so that closing goes ahead. A cancelled close keeps
+                // the window and its server.
+                if (webServer != null && !e.Cancel)
                 {
                     webServer.Stop();
                 }

@@ -116,8 +116,13 @@ namespace quaveDor.Tests
         {
             if (!keepSettings)
             {
-                quaveDor.Properties.Settings.Default.Reset();
-                quaveDor.Properties.Settings.Default.CheckListBox1List = null;
+                // Each setting back to its default (Reset keeps saved values under Mono).
+                quaveDor.Properties.Settings settings = quaveDor.Properties.Settings.Default;
+                foreach (System.Configuration.SettingsProperty property in settings.Properties)
+                {
+                    string value = property.DefaultValue as string;
+                    settings[property.Name] = value == null ? null : System.ComponentModel.TypeDescriptor.GetConverter(property.PropertyType).ConvertFromInvariantString(value);
+                }
             }
             Form = Ui.Run(() => { Form1 form = new Form1(); form.Show(); return form; });
         }
