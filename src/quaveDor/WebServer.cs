@@ -98,7 +98,15 @@ namespace quaveDor
         /// </summary>
         public void gotoWeb()
         {
-            Process.Start("http://localhost:" + Port + "/");
+            try
+            {
+                Process.Start("http://localhost:" + Port + "/");
+            }
+            catch (Exception ex)
+            {
+                // As for a miner's page: no browser to hand it to is only logged.
+                Console.WriteLine(ex.Message);
+            }
         }
 
         public void Stop()

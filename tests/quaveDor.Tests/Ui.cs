@@ -19,8 +19,10 @@ namespace quaveDor.Tests
     public static class Ui
     {
         private static readonly SynchronizationContext context;
-        // What the next message boxes are answered with.
+        // What the next message boxes are answered with, and the file name the next file dialog
+        // takes.
         public static DialogResult Answer = DialogResult.OK;
+        public static string SaveAs;
 
         static Ui()
         {
@@ -49,6 +51,30 @@ namespace quaveDor.Tests
             {
                 box.DialogResult = Answer;
             }
+            // Mono's file dialog: its form holds the dialog, which holds the name box and button.
+            Form dialogForm = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm");
+            if (dialogForm != null && SaveAs != null)
+            {
+                object dialog = Field(dialogForm, "owner");
+                ((ComboBox)Field(dialog, "fileNameComboBox")).Text = SaveAs;
+                SaveAs = null;
+                Button save = (Button)Field(dialog, "openSaveButton");
+                // Later, so that this tick ends before the dialog's own prompt opens.
+                dialogForm.BeginInvoke(new Action(() => save.PerformClick()));
+            }
+        }
+
+        private static object Field(object target, string name)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (field != null)
+                {
+                    return field.GetValue(target);
+                }
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
         }
 
         public static T Run<T>(Func<T> func)
