@@ -20,7 +20,7 @@ namespace autoRouteLogin
 			return true;
 		}
 
-		private HttpResult Send(string method, string url, string body, string authorization)
+		private HttpResult Send(string method, string url, string body, string authorization, string referer = "")
 		{
 			HttpItem item = new HttpItem()
 			{
@@ -29,7 +29,7 @@ namespace autoRouteLogin
 				Timeout = 5000,
 				ReadWriteTimeout = 5000,
 				ContentType = "application/json",
-				Referer = "",
+				Referer = referer,
 				Postdata = body,
 				Authorization = authorization,
 				ResultType = ResultType.String
@@ -52,17 +52,7 @@ namespace autoRouteLogin
 			{
 				url = url + "?" + data;
 			}
-			HttpItem item = new HttpItem()
-			{
-				URL = url,
-				Method = "GET",
-				Timeout = 5000,
-				ReadWriteTimeout = 5000,
-				Referer = referer,
-				Authorization = authorization,
-				ResultType = ResultType.String
-			};
-			return new HttpHelper().GetHtml(item).Html;
+			return Send("GET", url, "", authorization, referer).Html;
 		}
 
 		public string GetLastNCharacters(string str, int num)
