@@ -66,10 +66,12 @@ namespace quaveDor
             this.radioButton_static.Checked = true;
             this.radioButton_static.Location = new Point(232, 122);
             this.radioButton_static.Name = "radioButton_static";
+            this.radioButton_static.Size = new Size(47, 16);
             this.radioButton_static.Text = "静态";
             this.radioButton_DHCP.AutoSize = true;
             this.radioButton_DHCP.Location = new Point(300, 122);
             this.radioButton_DHCP.Name = "radioButton_DHCP";
+            this.radioButton_DHCP.Size = new Size(47, 16);
             this.radioButton_DHCP.Text = "DHCP";
             this.button_setIp.Location = new Point(345, 205);
             this.button_setIp.Name = "button_setIp";
