@@ -325,7 +325,7 @@ namespace autoRouteLogin
                                 }
                                 if (id.Equals("3"))
                                 {
-                                    hash4 = 0;
+                                    hash4 = JsonObject1.hashrate;
                                     info.frequency4 = JsonObject1.hashrate.ToString();
                                     temp4 = JsonObject1.temp.ToString().Replace(" °C", "");
                                     info.temperature4 = temp4;

@@ -100,21 +100,21 @@ namespace autoRouteLogin
                             mc = re.Match(html);
                             if (i == 0)
                             {
-                                if (mc.Groups[1].Value != null)
+                                if (mc.Groups[1].Value != "")
                                 {
                                     i_CommunicateInfo.temperature1 = (mc.Groups[1].Value);
                                 }
                             }
                             else if (i == 1)
                             {
-                                if (mc.Groups[1].Value != null)
+                                if (mc.Groups[1].Value != "")
                                 {
                                     i_CommunicateInfo.temperature2 = (mc.Groups[1].Value);
                                 }
                             }
                             else if (i == 2)
                             {
-                                if (mc.Groups[1].Value != null)
+                                if (mc.Groups[1].Value != "")
                                 {
                                     i_CommunicateInfo.temperature3 = (mc.Groups[1].Value);
                                 }
