@@ -122,7 +122,9 @@ def text(v):
 
 def warranty(query):
     serial = query.get("serialNumber", [""])[-1].strip()
-    end = WARRANTY.get(serial, "")
+    if serial not in WARRANTY:
+        return 404, {"msg": "serial number not found"}
+    end = WARRANTY[serial]
     try:
         days = (datetime.date.fromisoformat(end) - datetime.date.today()).days
     except ValueError:
@@ -207,6 +209,8 @@ def antminer(m, method, path, query, headers, body):
         stats = {"rate_5s": m["rate_5s"], "rate_avg": m["rate_avg"],
                  "rate_ideal": m["rate_ideal"], "rate_unit": m["rate_unit"],
                  "elapsed": running(m), "fan": m["fans"], "chain": m["chains"]}
+        if m["rate_ideal"] is None:   # firmware that does not report it
+            del stats["rate_ideal"]
         return 200, json.dumps({"STATS": [stats]}, ensure_ascii=False), "application/json"
     if path == "/cgi-bin/get_blink_status.cgi":
         return 200, {"blink": bool(m["blink"])}

@@ -41,9 +41,12 @@ namespace quaveDor
             rowIndex = threadEntry.rowIndex;
             // ScanTotalnum is raised to i + 1 only when it is not already greater, so it holds one
             // past the highest index seen so far.
-            if (!(ScanTotalnum > i))
+            lock (scanTotalLock)
             {
-                ScanTotalnum = i + 1;
+                if (!(ScanTotalnum > i))
+                {
+                    ScanTotalnum = i + 1;
+                }
             }
             string info = "";
             string Antmodel = "";
@@ -905,7 +908,7 @@ namespace quaveDor
 
                            
                                 Console.WriteLine(Antmodel);
-                                Console.WriteLine(JsonObject1["rate_ideal"].ToString());
+                                Console.WriteLine((object)JsonObject1["rate_ideal"]);
                         
                             string rate_ideal = "";
                             string rate_unit = "";
@@ -1314,22 +1317,22 @@ namespace quaveDor
                             // null. minerCount goes up at most once per machine.
                             if (communicateInfo.sisc1 == "0" || communicateInfo.sisc1 == null)
                             {
-                                banCount++;
+                                Interlocked.Increment(ref banCount);
                                 SetLableText_banNum(0, banCount.ToString());
                             }
                             if (communicateInfo.sisc2 == "0" || communicateInfo.sisc2 == null)
                             {
                                 SetLableText_banNum(0, banCount.ToString());
-                                banCount++;
+                                Interlocked.Increment(ref banCount);
                             }
                             if (communicateInfo.sisc3 == "0" || communicateInfo.sisc3 == null)
                             {
                                 SetLableText_banNum(0, banCount.ToString());
-                                banCount++;
+                                Interlocked.Increment(ref banCount);
                             }
                             if (communicateInfo.sisc1 == "0" || communicateInfo.sisc1 == null || communicateInfo.sisc2 == "0" || communicateInfo.sisc2 == null || communicateInfo.sisc3 == "0" || communicateInfo.sisc3 == null)
                             {
-                                minerCount++;
+                                Interlocked.Increment(ref minerCount);
                                 SetLableText_minerNum(0, minerCount.ToString());
                             }
 
@@ -1433,22 +1436,22 @@ namespace quaveDor
                                 SetdataGridViewRow(rowIndex, 10, communicateInfo.sisc3);
                                 if (communicateInfo.sisc1 == "0" || communicateInfo.sisc1 == null)
                                 {
-                                    banCount++;
+                                    Interlocked.Increment(ref banCount);
                                     SetLableText_banNum(0, banCount.ToString());
                                 }
                                 if (communicateInfo.sisc2 == "0" || communicateInfo.sisc2 == null)
                                 {
                                     SetLableText_banNum(0, banCount.ToString());
-                                    banCount++;
+                                    Interlocked.Increment(ref banCount);
                                 }
                                 if (communicateInfo.sisc3 == "0" || communicateInfo.sisc3 == null)
                                 {
                                     SetLableText_banNum(0, banCount.ToString());
-                                    banCount++;
+                                    Interlocked.Increment(ref banCount);
                                 }
                                 if (communicateInfo.sisc1 == "0" || communicateInfo.sisc1 == null || communicateInfo.sisc2 == "0" || communicateInfo.sisc2 == null || communicateInfo.sisc3 == "0" || communicateInfo.sisc3 == null)
                                 {
-                                    minerCount++;
+                                    Interlocked.Increment(ref minerCount);
                                     SetLableText_minerNum(0, minerCount.ToString());
                                 }
 
@@ -1508,8 +1511,8 @@ namespace quaveDor
             //检测是否报警灭灯
             if (fault_code.Contains("Chain") || fault_code.Contains("板"))
             {
-                banCount++;
-                minerCount++;
+                Interlocked.Increment(ref banCount);
+                Interlocked.Increment(ref minerCount);
             }
             SetLableText_banNum(0, banCount.ToString());
             SetLableText_minerNum(0, minerCount.ToString());
@@ -1517,34 +1520,34 @@ namespace quaveDor
             //检测是否报警灭灯(温度)
             if (fault_code.Contains("高温"))
             {
-                tempHighCount++;
+                Interlocked.Increment(ref tempHighCount);
             }
             SetLabel_TempHighNum(0, tempHighCount.ToString());
 
             //检测是否报警灭灯(电源)
             if (fault_code.Contains("电源"))
             {
-                powerCount++;
+                Interlocked.Increment(ref powerCount);
             }
             SetLabel_PowerNum(0, powerCount.ToString());
 
             //检测是否报警灭灯(风扇)
             if (fault_code.Contains("风扇"))
             {
-                fanCount++;
+                Interlocked.Increment(ref fanCount);
             }
             SetLabel_fanNum(0, fanCount.ToString());
 
             // A machine counts as healthy only when it has no fault text and its status is normal.
             if (fault_code == "" && info == "正常")
             {
-                zhengchang++;
+                Interlocked.Increment(ref zhengchang);
             }
             SetLabel_zhengchang(0, zhengchang.ToString());
 
             if (info == "ping不通")
             {
-                pingbutong++;
+                Interlocked.Increment(ref pingbutong);
             }
             SetLabel_pingbutong(0, pingbutong.ToString());
             

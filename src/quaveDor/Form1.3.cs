@@ -126,6 +126,10 @@ namespace quaveDor
             {
                 Console.WriteLine(e.Message);
             }
+            finally
+            {
+                pinger.Dispose();
+            }
             return pingable;
         }
 
@@ -141,18 +145,27 @@ namespace quaveDor
             int iplength = threadEntry.iplength;
             // The serial number is placed directly in the query string. A warranty value of "0"
             // means out of warranty; any other value also fills the end-date column.
-            string result = Post("https://shop-repair.bitmain.com.cn/api/warranty/getWarranty?serialNumber=" + ip, "");
-            dynamic definition = JsonConvert.DeserializeObject(result);
-            string warranty = definition.warranty.ToString();
-            SetdataGridViewRow(i, 1, warranty);
-            if (warranty != "0")
+            // A failed lookup or an answer without these fields is only logged: an exception
+            // left on a pool thread would end the program.
+            try
             {
-                string warrantyEndDate = definition.warrantyEndDate.ToString();
-                SetdataGridViewRow(i, 2, warrantyEndDate);
+                string result = Post("https://shop-repair.bitmain.com.cn/api/warranty/getWarranty?serialNumber=" + ip, "");
+                dynamic definition = JsonConvert.DeserializeObject(result);
+                string warranty = definition.warranty.ToString();
+                SetdataGridViewRow(i, 1, warranty);
+                if (warranty != "0")
+                {
+                    string warrantyEndDate = definition.warrantyEndDate.ToString();
+                    SetdataGridViewRow(i, 2, warrantyEndDate);
+                }
+                else
+                {
+                    SetdataGridViewRow(i, 2, "已过保");
+                }
             }
-            else
+            catch (Exception ex)
             {
-                SetdataGridViewRow(i, 2, "已过保");
+                Console.WriteLine(ex.Message);
             }
         }
         //测试一下线程传值是否成功
@@ -189,13 +202,14 @@ namespace quaveDor
             CurrRebootnum = 0;
             SetButton_Scan_Enable(0, "禁用");
             SetdataGridViewColumnSort("禁用排序");
-            int length = dataGridView1.SelectedCells.Count;
+            DataGridViewSelectedCellCollection selectedCells = dataGridView1.SelectedCells;
+            int length = selectedCells.Count;
             Reboot_SetprogressBar(length, "");
-            for (int I = 0; I < dataGridView1.SelectedCells.Count; I++)
+            for (int I = 0; I < selectedCells.Count; I++)
             {
 
-                string s = dataGridView1.SelectedCells[I].EditedFormattedValue.ToString();
-                int rowIndex = dataGridView1.SelectedCells[I].RowIndex;
+                string s = selectedCells[I].EditedFormattedValue.ToString();
+                int rowIndex = selectedCells[I].RowIndex;
                 //先获取是哪一行的ip
                 Object obj = dataGridView1.Rows[rowIndex].Cells[0].Value;
                 string ip = obj.ToString();
@@ -208,7 +222,7 @@ namespace quaveDor
                 // CurrRebootnum is the number of reboots in flight. The busy-wait holds back new
                 // dispatches while more than 250 are pending, and minerRestart decrements the
                 // counter as each one finishes.
-                CurrRebootnum++;
+                Interlocked.Increment(ref CurrRebootnum);
                 while (CurrRebootnum > int.Parse("250"))
                 {
                 }
@@ -266,9 +280,9 @@ namespace quaveDor
                 // Reboot_Selected waits for.
                 if (RebootTotalnum < iplength)
                 {
-                    RebootTotalnum++;
+                    Interlocked.Increment(ref RebootTotalnum);
                 }
-                CurrRebootnum--;
+                Interlocked.Decrement(ref CurrRebootnum);
             }
             catch
             {
@@ -311,13 +325,14 @@ namespace quaveDor
             CurrScanSelectednum = 0;
             SetButton_Scan_Enable(0, "禁用");
             SetdataGridViewColumnSort("禁用排序");
-            int length = dataGridView1.SelectedCells.Count;
+            DataGridViewSelectedCellCollection selectedCells = dataGridView1.SelectedCells;
+            int length = selectedCells.Count;
             ScanSelected_SetprogressBar(length, "");
             for (int I = 0; I < length; I++)
             {
 
-                string s = dataGridView1.SelectedCells[I].EditedFormattedValue.ToString();
-                int rowIndex = dataGridView1.SelectedCells[I].RowIndex;
+                string s = selectedCells[I].EditedFormattedValue.ToString();
+                int rowIndex = selectedCells[I].RowIndex;
                 //先获取是哪一行的ip
                 Object obj = dataGridView1.Rows[rowIndex].Cells[0].Value;
                 string ip = obj.ToString();
@@ -374,7 +389,7 @@ namespace quaveDor
                 ThreadPool.SetMaxThreads(1000, 1000);
                 ThreadPool.SetMinThreads(70, 70);
                 ThreadPool.QueueUserWorkItem(new WaitCallback(ScanSelectedGetinfo), threadEntry);
-                CurrScanSelectednum++;
+                Interlocked.Increment(ref CurrScanSelectednum);
                 // At most 250 scans may be pending. ScanSelectedGetinfo is expected to decrement
                 // CurrScanSelectednum and to raise ScanSelectedTotalnum up to length.
                 while (CurrScanSelectednum > int.Parse("250"))
@@ -452,13 +467,14 @@ namespace quaveDor
                 SetButton_Scan_Enable(0, "禁用");
                 SetButton_Update(1, "升级中");
                 SetdataGridViewColumnSort("禁用排序");
-                int length = dataGridView1.SelectedCells.Count;
+                DataGridViewSelectedCellCollection selectedCells = dataGridView1.SelectedCells;
+                int length = selectedCells.Count;
                 Update_SetprogressBar(length, "");
                 Update_SetprogressBarValue(UpdateTotalnum, UpdateTotalnum
                                         + "/" + length.ToString());
                 for (int I = 0; I < length; I++)
                 {
-                    int rowIndex = dataGridView1.SelectedCells[I].RowIndex;
+                    int rowIndex = selectedCells[I].RowIndex;
                     //先获取是哪一行的ip
                     Object obj = dataGridView1.Rows[rowIndex].Cells[0].Value;
                     string ip = obj.ToString();
@@ -469,7 +485,7 @@ namespace quaveDor
                     ThreadPool.SetMaxThreads(20000, 20000);
                     ThreadPool.SetMinThreads(1, 1);
                     ThreadPool.QueueUserWorkItem(new WaitCallback(startUpdate), threadEntry);
-                    CurrUpdatenum++;
+                    Interlocked.Increment(ref CurrUpdatenum);
                     string updatenum = textBox_Update.Text;
                     while (CurrUpdatenum > int.Parse(updatenum))
                     {

@@ -221,14 +221,15 @@ namespace quaveDor
             //排序表格禁用
             SetdataGridViewColumnSort("禁用排序");
             //进度条
-            var iplength = dataGridView1.SelectedCells.Count;
+            DataGridViewSelectedCellCollection selectedCells = dataGridView1.SelectedCells;
+            var iplength = selectedCells.Count;
             SetPool_SetprogressBar(iplength, "");
             //开启扫描ip的线程
 
-            for (int i = 0; i < dataGridView1.SelectedCells.Count; i++)
+            for (int i = 0; i < selectedCells.Count; i++)
             {
-                string nowIp = ((dataGridView1.SelectedCells)[i]).EditedFormattedValue.ToString();
-                int rowIndex = ((dataGridView1.SelectedCells)[i]).RowIndex;
+                string nowIp = selectedCells[i].EditedFormattedValue.ToString();
+                int rowIndex = selectedCells[i].RowIndex;
                 var currentIP = dataGridView1.Rows[rowIndex].Cells[0].Value;
                 string ip = currentIP.ToString();
                 ThreadEntry te = new ThreadEntry(i, ip, iplength, rowIndex);
@@ -238,7 +239,7 @@ namespace quaveDor
                 //添加线程池队列
                 ThreadPool.QueueUserWorkItem(new WaitCallback(stratSetPool), te);
                 SetdataGridViewRow(rowIndex, 1, "正在配置");
-                CurrSetPoolnum++;
+                Interlocked.Increment(ref CurrSetPoolnum);
                 // Spins while more than 250 items are in flight. Each worker decrements
                 // CurrSetPoolnum when it finishes.
                 while (CurrSetPoolnum > Int32.Parse("250")) { }
@@ -294,9 +295,9 @@ namespace quaveDor
                 // its maximum.
                 if (SetPoolTotalnum < iplength)
                 {
-                    SetPoolTotalnum += 1;
+                    Interlocked.Increment(ref SetPoolTotalnum);
                 }
-                CurrSetPoolnum--;
+                Interlocked.Decrement(ref CurrSetPoolnum);
             }
             catch { }
             try
@@ -703,6 +704,7 @@ namespace quaveDor
                 radioButton_normal.Enabled = true;
                 radioButton_sleep.Enabled = true;
                 radioButton_digonghao.Enabled = true;
+                radioButton_chaoping.Enabled = true;
                 // The mode buttons are shown only while mode changing is turned on.
                 button_changeModels.Visible = true;
 
@@ -714,6 +716,7 @@ namespace quaveDor
                 radioButton_sleep.Enabled = false;
                 button_changeModels.Visible = false;
                 radioButton_digonghao.Enabled = false;
+                radioButton_chaoping.Enabled = false;
             }
         }
 
@@ -969,24 +972,25 @@ namespace quaveDor
             //排序表格禁用
             SetdataGridViewColumnSort("禁用排序");
             //进度条
-            var iplength = dataGridView1.SelectedCells.Count;
+            DataGridViewSelectedCellCollection selectedCells = dataGridView1.SelectedCells;
+            var iplength = selectedCells.Count;
             AntChangeModel_SetprogressBar(iplength, "");
             //开启扫描ip的线程
 
-            for (int i = 0; i < dataGridView1.SelectedCells.Count; i++)
+            for (int i = 0; i < selectedCells.Count; i++)
             {
-                string nowIp = ((dataGridView1.SelectedCells)[i]).EditedFormattedValue.ToString();
-                int rowIndex = ((dataGridView1.SelectedCells)[i]).RowIndex;
+                string nowIp = selectedCells[i].EditedFormattedValue.ToString();
+                int rowIndex = selectedCells[i].RowIndex;
                 var currentIP = dataGridView1.Rows[rowIndex].Cells[0].Value;
                 string ip = currentIP.ToString();
-                ThreadEntry te = new ThreadEntry(i, ip, dataGridView1.SelectedCells.Count, rowIndex);
+                ThreadEntry te = new ThreadEntry(i, ip, selectedCells.Count, rowIndex);
                 //设置线程池 
                 ThreadPool.SetMaxThreads(2000, 2000);
                 ThreadPool.SetMinThreads(70, 70);
                 //添加线程池队列
                 ThreadPool.QueueUserWorkItem(new WaitCallback(stratSetPoolModel), te);
                 SetdataGridViewRow(rowIndex, 1, "准备改模式");
-                CurrAntChangeModelnum++;
+                Interlocked.Increment(ref CurrAntChangeModelnum);
                 // Spins while more than 1000 mode changes are pending.
                 while (CurrAntChangeModelnum > Int32.Parse("1000")) { }
             }
@@ -1018,9 +1022,9 @@ namespace quaveDor
                 // Capped at the batch size so the progress value stays within the bar's range.
                 if (AntChangeModelTotalnum < iplength)
                 {
-                    AntChangeModelTotalnum += 1;
+                    Interlocked.Increment(ref AntChangeModelTotalnum);
                 }
-                CurrAntChangeModelnum--;
+                Interlocked.Decrement(ref CurrAntChangeModelnum);
             }
             catch { }
             try
@@ -1090,8 +1094,9 @@ namespace quaveDor
 
         private void button2_Click(object sender, EventArgs e)
         {
-            string ip = "10.11.1.55";
-            string zipPath = @"C:\Users\Administrator\Desktop\蚂蚁固件\AA超频信息\AA\Firmware\示例客户_20250619\Antminer-S19-XP-AML-release-202506191651.bmu";
+            // The current row's miner and the firmware chosen for upgrades.
+            string ip = dataGridView1.CurrentRow.Cells[0].Value.ToString();
+            string zipPath = textBox_gujianPath.Text;
             FirmwareUpgrade firmwareUpgrade = new FirmwareUpgrade();
             firmwareUpgrade.Update(ip, zipPath);
         }
@@ -1163,24 +1168,25 @@ namespace quaveDor
             //排序表格禁用
             SetdataGridViewColumnSort("禁用排序");
             //进度条
-            var iplength = dataGridView1.SelectedCells.Count;
+            DataGridViewSelectedCellCollection selectedCells = dataGridView1.SelectedCells;
+            var iplength = selectedCells.Count;
             GoldChangeModel_SetprogressBar(iplength, "");
             //开启扫描ip的线程
 
-            for (int i = 0; i < dataGridView1.SelectedCells.Count; i++)
+            for (int i = 0; i < selectedCells.Count; i++)
             {
-                string nowIp = ((dataGridView1.SelectedCells)[i]).EditedFormattedValue.ToString();
-                int rowIndex = ((dataGridView1.SelectedCells)[i]).RowIndex;
+                string nowIp = selectedCells[i].EditedFormattedValue.ToString();
+                int rowIndex = selectedCells[i].RowIndex;
                 var currentIP = dataGridView1.Rows[rowIndex].Cells[0].Value;
                 string ip = currentIP.ToString();
-                ThreadEntry te = new ThreadEntry(i, ip, dataGridView1.SelectedCells.Count, rowIndex);
+                ThreadEntry te = new ThreadEntry(i, ip, selectedCells.Count, rowIndex);
                 //设置线程池 
                 ThreadPool.SetMaxThreads(150, 150);
                 ThreadPool.SetMinThreads(70, 70);
                 //添加线程池队列
                 ThreadPool.QueueUserWorkItem(new WaitCallback(stratSetGoldModel), te);
                 SetdataGridViewRow(rowIndex, 1, "准备改模式");
-                CurrGoldChangeModelnum++;
+                Interlocked.Increment(ref CurrGoldChangeModelnum);
                 // Spins while more than 1000 mode changes are pending.
                 while (CurrGoldChangeModelnum > Int32.Parse("1000")) { }
             }
@@ -1211,9 +1217,9 @@ namespace quaveDor
 
                 if (GoldChangeModelTotalnum < iplength)
                 {
-                    GoldChangeModelTotalnum += 1;
+                    Interlocked.Increment(ref GoldChangeModelTotalnum);
                 }
-                CurrGoldChangeModelnum--;
+                Interlocked.Decrement(ref CurrGoldChangeModelnum);
             }
             catch { }
             try

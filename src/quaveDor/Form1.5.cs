@@ -310,12 +310,15 @@ namespace quaveDor
             // by the rowIndex it captured when queued, and a re-sort would move rows under it.
             SetButton_Scan_Enable(0, "禁用"); //禁用操作按钮
             SetdataGridViewColumnSort("禁用排序");//禁用状态排序
-            int sz = dataGridView1.SelectedCells.Count;
+            // The selection as the run starts: a change made while it queues its jobs does not
+            // change them.
+            DataGridViewSelectedCellCollection selectedCells = dataGridView1.SelectedCells;
+            int sz = selectedCells.Count;
             Blink_SetprogressBar(sz, "");//设置进度条
-            for (var i = 0; i < dataGridView1.SelectedCells.Count; i++)
+            for (var i = 0; i < selectedCells.Count; i++)
             {
-                var val = dataGridView1.SelectedCells[i].EditedFormattedValue.ToString();
-                var rowIndex = dataGridView1.SelectedCells[i].RowIndex;
+                var val = selectedCells[i].EditedFormattedValue.ToString();
+                var rowIndex = selectedCells[i].RowIndex;
                 var temp1 = dataGridView1.Rows[rowIndex].Cells[0].Value;
                 var ip = temp1.ToString();
                 var e = new ThreadEntry(i, ip, sz, rowIndex);
@@ -474,8 +477,9 @@ namespace quaveDor
                 sw.Close();
                 myStream.Close();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
             finally
             {

@@ -40,6 +40,8 @@ namespace quaveDor
         public volatile int AntChangeModelTotalnum, CurrAntChangeModelnum;
         public volatile int GoldChangeModelTotalnum, CurrGoldChangeModelnum;
         public int BlinkTotalnum, CurrBlinknum;
+        // Getinfo and ScanGetinfo both change ScanTotalnum, each after reading it.
+        private readonly object scanTotalLock = new object();
 
         // Controls that InitializeComponent (Form1.6.cs) creates.
         public DataGridViewTextBoxColumn SN码;
@@ -577,7 +579,7 @@ namespace quaveDor
                 ThreadPool.SetMaxThreads(1000, 1000);
                 ThreadPool.SetMinThreads(70, 70);
                 ThreadPool.QueueUserWorkItem(new WaitCallback(ScanGetinfo), threadEntry);
-                CurrScannum++;
+                Interlocked.Increment(ref CurrScannum);
                 while (CurrScannum > int.Parse("250"))
                 {
                 }
@@ -618,9 +620,9 @@ namespace quaveDor
             {
                 if (UpdateTotalnum < iplength)
                 {
-                    UpdateTotalnum++;
+                    Interlocked.Increment(ref UpdateTotalnum);
                 }
-                CurrUpdatenum--;
+                Interlocked.Decrement(ref CurrUpdatenum);
             }
             catch (Exception ex)
             {

@@ -138,11 +138,14 @@ namespace quaveDor
                 // The completed count is capped at iplength so the progress bar never passes its
                 // maximum. CurrScannum is decremented even when Getinfo threw, so a failed device
                 // still frees its slot.
-                if (ScanTotalnum < iplength)
+                lock (scanTotalLock)
                 {
-                    ScanTotalnum++;
+                    if (ScanTotalnum < iplength)
+                    {
+                        ScanTotalnum++;
+                    }
                 }
-                CurrScannum--;
+                Interlocked.Decrement(ref CurrScannum);
             }
             catch (Exception ex)
             {
@@ -179,9 +182,9 @@ namespace quaveDor
             {
                 if (ScanSelectedTotalnum < iplength)
                 {
-                    ScanSelectedTotalnum++;
+                    Interlocked.Increment(ref ScanSelectedTotalnum);
                 }
-                CurrScanSelectednum--;
+                Interlocked.Decrement(ref CurrScanSelectednum);
             }
             catch
             {

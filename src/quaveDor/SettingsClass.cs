@@ -27,9 +27,8 @@ namespace quaveDor
                 foreach (string item in Form1.form1.checkedListBox1.Items)
                 {
                     string item2 = "";
-                    // Item text is split on '\n' only. The Trim below removes the '\r' left by
-                    // "\r\n" line ends, and empty lines are dropped. For example, "A：x\r\n\r\ny"
-                    // becomes "A：x;y".
+                    // Item text is split on '\n' only. The TrimEnd below removes the '\r' left by
+                    // "\r\n" line ends. For example, "A：x\r\n\r\ny" becomes "A：x;;y".
                     string[] temp = item.Split('\n');
                     foreach (string item3 in temp)
                     {
@@ -37,11 +36,11 @@ namespace quaveDor
                         {
                             if (item2 == "")
                             {
-                              item2 +=  item3.Trim();
+                              item2 +=  item3.TrimEnd('\r');
                             }
                             else
                             {
-                                item2 += ";" + item3.Trim();
+                                item2 += ";" + item3.TrimEnd('\r');
                             }
                         }
                        
@@ -149,18 +148,16 @@ namespace quaveDor
                     for (int i = 0; i < lstValues.Count; i++)
                     {
                         // Saved entries have the form "index,state,text". Only temp[1] and temp[2]
-                        // are read, and the item text must contain no comma, since anything after
-                        // a second comma is not in temp[2]. The leading index is ignored; list
-                        // order alone decides each item's position.
-                        string[] temp = lstValues[i].ToString().Split(',');
+                        // are read, and temp[2] is the whole text, commas included. The leading
+                        // index is ignored; list order alone decides each item's position.
+                        string[] temp = lstValues[i].ToString().Split(new[] { ',' }, 3);
 
-                        // Each saved item text must contain the full-width colon '：'. Without it,
-                        // txtL1[1] throws, and the catch below skips restoring every text box,
-                        // check box and radio button that follows.
-                        string[] txtL1 = temp[2].Split('：');
+                        // The text before the first full-width colon '：' is the entry's name; a
+                        // text without one is all address lines.
+                        string[] txtL1 = temp[2].Split(new[] { '：' }, 2);
                         // Reverses the ';' joining done in GetCheckListBoxData, rebuilding one
                         // line per segment with "\r\n". For example, "A：x;y" becomes "A：x\r\ny".
-                        string[] txtL2 = txtL1[1].Split(';');
+                        string[] txtL2 = txtL1[txtL1.Length - 1].Split(';');
                         string num23 = "";
                         foreach (string item23 in txtL2)
                         {
@@ -173,7 +170,10 @@ namespace quaveDor
                                 num23 += "\r\n" + item23;
                             }
                         }
-                        num23 = txtL1[0] + "：" + num23;
+                        if (txtL1.Length == 2)
+                        {
+                            num23 = txtL1[0] + "：" + num23;
+                        }
                             // Any state other than the exact string "unChecked" restores the item
                             // as checked.
                             if (temp[1] == "unChecked")

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -145,6 +146,26 @@ namespace quaveDor.Tests
             window.Run(Form.button_blinkLiang, Form.label_BlinkState, false, 0, 1);
             window.ScanSelected(0, 1);
             Assert.Equal(new[] { "灭灯●", "灭灯●" }, new[] { window.Cell(0, 43), window.Cell(1, 43) });
+
+            // The selection is cleared as the run marks its first job, before it queues the next:
+            // the run still does all three and ends.
+            window.Select(0, 1, 2);
+            DataGridViewCellEventHandler clear = null;
+            clear = (s, e) =>
+            {
+                if (e.ColumnIndex == 1 && Convert.ToString(Form.dataGridView1.Rows[e.RowIndex].Cells[1].Value) == "正在配置")
+                {
+                    Form.dataGridView1.CellValueChanged -= clear;
+                    Form.dataGridView1.ClearSelection();
+                }
+            };
+            Ui.Run(() =>
+            {
+                Form.label_BlinkState.Text = "";
+                Form.dataGridView1.CellValueChanged += clear;
+                Form.button_blinkLiang.PerformClick();
+            });
+            Ui.WaitUntil(() => Form.label_BlinkState.Text == "3/3" && Form.button_scan.Enabled, 30, () => Form.label_BlinkState.Text);
         }
     }
 }

@@ -75,12 +75,15 @@ namespace quaveDor.Tests
                 "(风扇24 状态异常)",
                 "算力最低Chain 1(芯片异常),(算力异常)Rate is lower",
                 "掉板Chain 0(算力异常)Rate is lower",
+                "",
             };
             using (Window window = new Window())
             {
-                window.Build(string.Join("\r\n", Enumerable.Range(2, 9).Select(i => "127.0.1." + i)));
-                window.Run(window.Form.button_scan, window.Form.label_Scan, Enumerable.Range(0, 9).ToArray());
-                Assert.Equal(expected, Enumerable.Range(0, 9).Select(r => window.Cell(r, 7)));
+                window.Build(string.Join("\r\n", Enumerable.Range(2, 10).Select(i => "127.0.1." + i)));
+                window.Run(window.Form.button_scan, window.Form.label_Scan, Enumerable.Range(0, 10).ToArray());
+                Assert.Equal(expected, Enumerable.Range(0, 10).Select(r => window.Cell(r, 7)));
+                // Stats without an ideal rate still fill the row.
+                AssertCells(window, 9, 2, "GH/s:Antminer S19", 18, "6000", 14, "64");
             }
         }
 

@@ -18,6 +18,9 @@ namespace quaveDor.Tests
                     first.Form.checkedListBox1.Items.Clear();
                     first.Form.checkedListBox1.Items.Add("机房A：127.0.0.2\r\n127.0.0.3-4", true);
                     first.Form.checkedListBox1.Items.Add("机房B：127.0.1.2", false);
+                    // A comma, a second colon, no colon, and spaces around a line.
+                    first.Form.checkedListBox1.Items.Add("机房,C：备注：127.0.2.2\r\n 127.0.2.3 ", true);
+                    first.Form.checkedListBox1.Items.Add("127.0.3.2", true);
                     first.Form.textBox_pool1.Text = "stratum+tcp://pool.test:3333";
                     first.Form.checkBox_pool2.Checked = false;
                     first.Form.radioButton_clear3.Checked = true;
@@ -30,7 +33,7 @@ namespace quaveDor.Tests
                 Ui.Run(() =>
                 {
                     CheckedListBox list = second.Form.checkedListBox1;
-                    Assert.Equal(new object[] { "机房A：127.0.0.2\r\n127.0.0.3-4", "机房B：127.0.1.2" }, list.Items.Cast<object>());
+                    Assert.Equal(new object[] { "机房A：127.0.0.2\r\n127.0.0.3-4", "机房B：127.0.1.2", "机房,C：备注：127.0.2.2\r\n 127.0.2.3 ", "127.0.3.2" }, list.Items.Cast<object>());
                     Assert.True(list.GetItemChecked(0));
                     Assert.False(list.GetItemChecked(1));
                     Assert.Equal("stratum+tcp://pool.test:3333", second.Form.textBox_pool1.Text);
