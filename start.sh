@@ -7,9 +7,16 @@ grep -q "shop-repair.bitmain.com.cn" /etc/hosts || echo "127.0.0.1 shop-repair.b
 mkdir -p /etc/chromium.d
 echo 'export CHROMIUM_FLAGS="$CHROMIUM_FLAGS --no-sandbox"' > /etc/chromium.d/no-sandbox
 dotnet build src > /dev/null
-python3 stubs/miners.py stubs/miners.json &
+log=$(mktemp)
+python3 stubs/miners.py stubs/miners.json > "$log" 2>&1 &
 stand_in=$!
 trap 'kill $stand_in 2>/dev/null || true' EXIT
+for _ in $(seq 100); do grep -q ready "$log" && break; kill -0 $stand_in 2>/dev/null || { cat "$log"; exit 1; }; sleep 0.1; done
+# Mono trusts the stand-in's certificate as a real service's is trusted: its store, by
+# subject hash (the file of the last run is replaced).
+cert=$(sed -n 's/^ready //p' "$log")
+mkdir -p ~/.config/.mono/new-certs/Trust
+cp "$cert" ~/.config/.mono/new-certs/Trust/"$(openssl x509 -in "$cert" -noout -subject_hash)".0
 export MONO_IOMAP=all
 export SE_MANAGER_PATH="${NUGET_PACKAGES:-$HOME/.nuget/packages}/selenium.webdriver/4.35.0/runtimes/linux/native/selenium-manager"
 if [ -n "${DISPLAY:-}" ]; then

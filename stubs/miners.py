@@ -3,7 +3,8 @@
 # warranty service. It is used for tests and tries; it is not a real device.
 #
 # Run: python3 stubs/miners.py [DATAFILE]   (default: miners.json beside this file)
-# HTTP on 0.0.0.0:80, HTTPS on 0.0.0.0:443 (self-signed certificate made at start).
+# HTTP on 0.0.0.0:80, HTTPS on 0.0.0.0:443 (a self-signed certificate for the warranty
+# service's host name, made at start; "ready PATH" names its file).
 # The miner is chosen by the address dialled (127.0.0.2 and up); 127.0.0.1 is the
 # warranty service. State lives in memory only; GET /stub/state?ip=IP dumps a miner.
 import copy, datetime, hashlib, html, json, os, re, secrets, shutil, signal, ssl, subprocess
@@ -14,6 +15,7 @@ from urllib.parse import parse_qs, unquote, urlsplit
 LOCK = threading.Lock()
 MINERS = {}     # ip -> state dict; keys starting with "_" are internal
 WARRANTY = {}   # serial -> "YYYY-MM-DD"
+WARRANTY_HOST = "shop-repair.bitmain.com.cn"   # its certificate is the one HTTPS serves
 TMP = None      # temp dir: certificate, uploaded firmware
 BIG = ("log", "summary", "monitorlog", "minerinfo")
 SELECT_NAMES = {0: "强力", 1: "平衡", 2: "节能"}
@@ -484,7 +486,8 @@ def main():
     try:
         key, cert = os.path.join(TMP, "key.pem"), os.path.join(TMP, "cert.pem")
         subprocess.run(["openssl", "req", "-x509", "-newkey", "rsa:2048", "-nodes", "-days",
-                        "365", "-subj", "/CN=miner", "-keyout", key, "-out", cert],
+                        "365", "-subj", "/CN=" + WARRANTY_HOST, "-addext",
+                        "subjectAltName=DNS:" + WARRANTY_HOST, "-keyout", key, "-out", cert],
                        check=True, stdout=subprocess.DEVNULL, stderr=subprocess.DEVNULL)
         ctx = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
         ctx.load_cert_chain(cert, key)
@@ -494,7 +497,7 @@ def main():
                                            do_handshake_on_connect=False)
         for srv in (http_srv, https_srv):
             threading.Thread(target=srv.serve_forever, daemon=True).start()
-        print("ready", flush=True)
+        print("ready", cert, flush=True)
         while True:
             time.sleep(3600)
     except KeyboardInterrupt:

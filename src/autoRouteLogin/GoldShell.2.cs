@@ -17,7 +17,7 @@ namespace autoRouteLogin
 	{
 		public static bool CheckValidationResult(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors)
 		{
-			return true;
+			return shenma.CheckValidationResult(sender, certificate, chain, errors);
 		}
 
 		private HttpResult Send(string method, string url, string body, string authorization, string referer = "")

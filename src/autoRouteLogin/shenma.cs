@@ -12,9 +12,11 @@ namespace autoRouteLogin
 {
     public class shenma
     {
+        // Installed for the whole process: a miner, dialled by its address, answers with its own
+        // self-signed certificate; every other host's certificate must check out.
         public static bool CheckValidationResult(object sender, X509Certificate certificate, X509Chain chain, System.Net.Security.SslPolicyErrors errors)
         {
-            return true;
+            return errors == System.Net.Security.SslPolicyErrors.None || (sender is HttpWebRequest request && IPAddress.TryParse(request.RequestUri.Host, out _));
         }
 
         public CommunicateInfo GetInfo(int rowIndex, string ip)

@@ -22,6 +22,8 @@ namespace quaveDor.Tests
                 // A blank line keeps its row and starts no lookup.
                 Assert.Equal(new[] { "", "", "" }, new[] { window.Cell(2, 0), window.Cell(2, 1), window.Cell(2, 2) });
                 Assert.Equal(new[] { "SNPAST", "0", "已过保" }, new[] { window.Cell(3, 0), window.Cell(3, 1), window.Cell(3, 2) });
+                // The same service under a name that its certificate does not carry is refused.
+                Assert.DoesNotContain("warranty", form.Post("https://localhost/api/warranty/getWarranty?serialNumber=SNPAST", ""));
 
                 window.Build("127.0.0.2");
                 Assert.Equal(new[] { "ip", "状态/nonces", "型号" }, Ui.Run(() => new[] { form.ip.HeaderText, form.state.HeaderText, form.model.HeaderText }));
