@@ -12,8 +12,8 @@ using OpenQA.Selenium.Chrome;
 namespace quaveDor
 {
     /// <summary>
-    /// The rest of Form1: its controls, the constructor, the run counters, the Invoke helpers that
-    /// the worker threads write the window through, the whole-grid scan and the upgrade worker.
+    /// Form1's controls, the constructor, the run counters, the Invoke helpers that the worker
+    /// threads write the window through, the whole-grid scan and the upgrade worker.
     /// </summary>
     public partial class Form1 : Form
     {
@@ -43,7 +43,7 @@ namespace quaveDor
         // Getinfo and ScanGetinfo both change ScanTotalnum, each after reading it.
         private readonly object scanTotalLock = new object();
 
-        // Controls that InitializeComponent (Form1.6.cs) creates.
+        // Controls that InitializeComponent (Form1.Designer.cs) creates.
         public DataGridViewTextBoxColumn SN码;
         public DataGridViewTextBoxColumn GJversion;
         public DataGridViewTextBoxColumn ant_hwv;
