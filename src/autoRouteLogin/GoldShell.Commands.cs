@@ -46,7 +46,7 @@ namespace autoRouteLogin
 			return JObject.Parse(html)["JWT Token"].ToString();
 		}
 
-		public string sendGet2(string url, string data, string referer, string ip, string authorization)
+		public string sendGet(string url, string data, string referer, string ip, string authorization)
 		{
 			if (!string.IsNullOrEmpty(data))
 			{
@@ -156,7 +156,7 @@ namespace autoRouteLogin
 		/// Selects the algorithm named algo, or the first whose name holds algo (a coin such as
 		/// "KDA"); returns the miner's answer, or "" when no algorithm fits.
 		/// </summary>
-		public string chageAlgo(string ip, string algo)
+		public string changeAlgo(string ip, string algo)
 		{
 			string authorization = "Bearer " + Login(ip);
 			JObject algoSetting = JObject.Parse(Send("GET", "http://" + ip + "/mcb/algosetting", "", null).Html);

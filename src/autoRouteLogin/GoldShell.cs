@@ -382,7 +382,7 @@ namespace autoRouteLogin
                             try
                             {
                                 Authorization = Login(ip);
-                                resultstr = sendGet2(url, "", Referer, ip, "Bearer " + Authorization);
+                                resultstr = sendGet(url, "", Referer, ip, "Bearer " + Authorization);
 
 
                             }
@@ -481,7 +481,7 @@ namespace autoRouteLogin
                             try
                             {
                                 Authorization = Login(ip);
-                                resultstr = sendGet2(url, "", Referer, ip, "Bearer " + Authorization);
+                                resultstr = sendGet(url, "", Referer, ip, "Bearer " + Authorization);
 
 
                             }
@@ -650,7 +650,7 @@ namespace autoRouteLogin
                             }
                             if (JsonObject.Router != null)
                             {
-                                info.getway = JsonObject.Router.ToString();
+                                info.gateway = JsonObject.Router.ToString();
                             }
                         }
                         catch (Exception e)

@@ -470,21 +470,21 @@ namespace quaveDor
             label_updateState.Text = recvStr;
         }
 
-        public void SetLableText_banNum(int i, string recvStr)
+        public void SetLabelText_banNum(int i, string recvStr)
         {
             if (InvokeRequired)
             {
-                Invoke(new SetLableText_banNum_delegate(SetLableText_banNum), i, recvStr);
+                Invoke(new SetLabelText_banNum_delegate(SetLabelText_banNum), i, recvStr);
                 return;
             }
             label_banNum.Text = recvStr;
         }
 
-        public void SetLableText_minerNum(int i, string recvStr)
+        public void SetLabelText_minerNum(int i, string recvStr)
         {
             if (InvokeRequired)
             {
-                Invoke(new SetLableText_minerNum_delegate(SetLableText_minerNum), i, recvStr);
+                Invoke(new SetLabelText_minerNum_delegate(SetLabelText_minerNum), i, recvStr);
                 return;
             }
             label_minerNum.Text = recvStr;
@@ -592,8 +592,8 @@ namespace quaveDor
         }
 
         /// <summary>
-        /// Upgrades one miner: a merge firmware through the browser (Update), any other through
-        /// FirmwareUpgrade; then counts the job done as ScanGetinfo does for scans.
+        /// Upgrades one miner: a merge firmware through the browser (UpdateThroughBrowser), any
+        /// other through FirmwareUpgrade; then counts the job done as ScanGetinfo does for scans.
         /// </summary>
         public void startUpdate(object param)
         {
@@ -603,7 +603,7 @@ namespace quaveDor
             {
                 if (Path.GetFileName(th.filePath).Contains("merge"))
                 {
-                    Update(param);
+                    UpdateThroughBrowser(param);
                 }
                 else
                 {

@@ -612,7 +612,7 @@ namespace quaveDor
 			this.button_fillUp.TabIndex = 22;
 			this.button_fillUp.Text = "填充选中矿池";
 			this.button_fillUp.UseVisualStyleBackColor = true;
-			this.button_fillUp.Click += new EventHandler(this.buttonfillUp_Click_1);
+			this.button_fillUp.Click += new EventHandler(this.button_fillUp_Click);
 			this.button_set_select.Location = new Point(614, 18);
 			this.button_set_select.Name = "button_set_select";
 			this.button_set_select.Size = new Size(85, 22);
@@ -896,7 +896,7 @@ namespace quaveDor
 			this.radioButton_chaoping.TabIndex = 102;
 			this.radioButton_chaoping.Text = "超频";
 			this.radioButton_chaoping.UseVisualStyleBackColor = true;
-			this.radioButton_chaoping.CheckedChanged += new EventHandler(this.radioButton1_CheckedChanged);
+			this.radioButton_chaoping.CheckedChanged += new EventHandler(this.radioButton_chaoping_CheckedChanged);
 			this.comboBox_chaoPing.Enabled = false;
 			this.comboBox_chaoPing.FormattingEnabled = true;
 			this.comboBox_chaoPing.Items.AddRange(new object[]
@@ -915,7 +915,7 @@ namespace quaveDor
 			this.comboBox_chaoPing.Size = new Size(54, 20);
 			this.comboBox_chaoPing.TabIndex = 101;
 			this.comboBox_chaoPing.Text = "22.0";
-			this.comboBox_chaoPing.SelectedIndexChanged += new EventHandler(this.comboBox1_SelectedIndexChanged);
+			this.comboBox_chaoPing.SelectedIndexChanged += new EventHandler(this.comboBox_chaoPing_SelectedIndexChanged);
 			this.radioButton_digonghao.AutoSize = true;
 			this.radioButton_digonghao.Location = new Point(180, 4);
 			this.radioButton_digonghao.Name = "radioButton_digonghao";
@@ -947,7 +947,7 @@ namespace quaveDor
 			this.button_changeModels.TabIndex = 55;
 			this.button_changeModels.Text = "改蚂蚁模式";
 			this.button_changeModels.UseVisualStyleBackColor = true;
-			this.button_changeModels.Click += new EventHandler(this.button_changeModel);
+			this.button_changeModels.Click += new EventHandler(this.button_changeModels_Click);
 			this.panel5.Controls.Add(this.radioButton_LowModel);
 			this.panel5.Controls.Add(this.radioButton_PingHengModel);
 			this.panel5.Controls.Add(this.checkBox_GoldModel);

@@ -1310,7 +1310,7 @@ namespace quaveDor
                             SetdataGridViewRow(rowIndex, 10, communicateInfo.sisc3);
                             SetdataGridViewRow(rowIndex, 32, communicateInfo.ipstate);
                             SetdataGridViewRow(rowIndex, 33, communicateInfo.network);
-                            SetdataGridViewRow(rowIndex, 34, communicateInfo.getway);
+                            SetdataGridViewRow(rowIndex, 34, communicateInfo.gateway);
                             SetdataGridViewRow(rowIndex, 35, communicateInfo.dns);
 
                             // banCount goes up once for each board whose chip count is "0" or
@@ -1318,22 +1318,22 @@ namespace quaveDor
                             if (communicateInfo.sisc1 == "0" || communicateInfo.sisc1 == null)
                             {
                                 Interlocked.Increment(ref banCount);
-                                SetLableText_banNum(0, banCount.ToString());
+                                SetLabelText_banNum(0, banCount.ToString());
                             }
                             if (communicateInfo.sisc2 == "0" || communicateInfo.sisc2 == null)
                             {
-                                SetLableText_banNum(0, banCount.ToString());
+                                SetLabelText_banNum(0, banCount.ToString());
                                 Interlocked.Increment(ref banCount);
                             }
                             if (communicateInfo.sisc3 == "0" || communicateInfo.sisc3 == null)
                             {
-                                SetLableText_banNum(0, banCount.ToString());
+                                SetLabelText_banNum(0, banCount.ToString());
                                 Interlocked.Increment(ref banCount);
                             }
                             if (communicateInfo.sisc1 == "0" || communicateInfo.sisc1 == null || communicateInfo.sisc2 == "0" || communicateInfo.sisc2 == null || communicateInfo.sisc3 == "0" || communicateInfo.sisc3 == null)
                             {
                                 Interlocked.Increment(ref minerCount);
-                                SetLableText_minerNum(0, minerCount.ToString());
+                                SetLabelText_minerNum(0, minerCount.ToString());
                             }
 
                             // A null hash becomes "0" so that the Equals below cannot throw.
@@ -1437,22 +1437,22 @@ namespace quaveDor
                                 if (communicateInfo.sisc1 == "0" || communicateInfo.sisc1 == null)
                                 {
                                     Interlocked.Increment(ref banCount);
-                                    SetLableText_banNum(0, banCount.ToString());
+                                    SetLabelText_banNum(0, banCount.ToString());
                                 }
                                 if (communicateInfo.sisc2 == "0" || communicateInfo.sisc2 == null)
                                 {
-                                    SetLableText_banNum(0, banCount.ToString());
+                                    SetLabelText_banNum(0, banCount.ToString());
                                     Interlocked.Increment(ref banCount);
                                 }
                                 if (communicateInfo.sisc3 == "0" || communicateInfo.sisc3 == null)
                                 {
-                                    SetLableText_banNum(0, banCount.ToString());
+                                    SetLabelText_banNum(0, banCount.ToString());
                                     Interlocked.Increment(ref banCount);
                                 }
                                 if (communicateInfo.sisc1 == "0" || communicateInfo.sisc1 == null || communicateInfo.sisc2 == "0" || communicateInfo.sisc2 == null || communicateInfo.sisc3 == "0" || communicateInfo.sisc3 == null)
                                 {
                                     Interlocked.Increment(ref minerCount);
-                                    SetLableText_minerNum(0, minerCount.ToString());
+                                    SetLabelText_minerNum(0, minerCount.ToString());
                                 }
 
                                 // Unlike the GoldShell branch, hash is not defaulted here. A null
@@ -1514,8 +1514,8 @@ namespace quaveDor
                 Interlocked.Increment(ref banCount);
                 Interlocked.Increment(ref minerCount);
             }
-            SetLableText_banNum(0, banCount.ToString());
-            SetLableText_minerNum(0, minerCount.ToString());
+            SetLabelText_banNum(0, banCount.ToString());
+            SetLabelText_minerNum(0, minerCount.ToString());
 
             //检测是否报警灭灯(温度)
             if (fault_code.Contains("高温"))

@@ -40,9 +40,9 @@ namespace quaveDor
                     // every pass; the blink run sets a maximum of 300 instead of 150.
                     ThreadPool.SetMaxThreads(150, 150);
                     ThreadPool.SetMinThreads(70, 70);
-                    ThreadPool.QueueUserWorkItem(stratSetGoldHash, e1);
+                    ThreadPool.QueueUserWorkItem(startSetGoldHash, e1);
                     // The row shows "已配置" once the job is queued, before the miner replies; the
-                    // chageAlgo result is not written back to the grid.
+                    // changeAlgo result is not written back to the grid.
                     SetdataGridViewRow(rowIndex, 1, "已配置");
                 }
             }
@@ -51,18 +51,18 @@ namespace quaveDor
         /// Swallows every exception because an unhandled exception on a thread-pool thread ends the
         /// whole process.
         /// </summary>
-        public void stratSetGoldHash(object a)
+        public void startSetGoldHash(object a)
         {
             var entry = a as ThreadEntry; try
             {
-                stratSetGoldShellHash(entry);
+                startSetGoldShellHash(entry);
 
             }
             catch (Exception)
             {
             }
         }
-        public void stratSetGoldShellHash(object a)
+        public void startSetGoldShellHash(object a)
         {
             var entry = a as ThreadEntry;
             string ip = entry.ip;
@@ -75,7 +75,7 @@ namespace quaveDor
                 if (checkBox_hashModel.CheckState.ToString().Equals("Checked"))
                 {
                     // If no radio button is checked, algo keeps its initial value and is still
-                    // passed to chageAlgo.
+                    // passed to changeAlgo.
                     var algo = "";
                     if (radioButton_SC.Checked)
                     {
@@ -95,7 +95,7 @@ namespace quaveDor
                         algo = textBox_coinORhash.Text.Trim();
                     }
 
-                    result = goldShell.chageAlgo(ip, algo);
+                    result = goldShell.changeAlgo(ip, algo);
                 }
 
 
@@ -324,11 +324,11 @@ namespace quaveDor
                 var e = new ThreadEntry(i, ip, sz, rowIndex);
                 ThreadPool.SetMaxThreads(300, 300);
                 ThreadPool.SetMinThreads(70, 70);
-                ThreadPool.QueueUserWorkItem(stratBlink, e);
+                ThreadPool.QueueUserWorkItem(startBlink, e);
                 SetdataGridViewRow(rowIndex, 1, "正在配置");
                 Interlocked.Increment(ref CurrBlinknum);
                 // Holds the loop here while more than 250 blink jobs are still running, so at most
-                // about 251 are in flight at once; each stratBlink decrements CurrBlinknum when it
+                // about 251 are in flight at once; each startBlink decrements CurrBlinknum when it
                 // finishes.
                 while (Volatile.Read(ref CurrBlinknum) > int.Parse("250"))
                 {
@@ -336,7 +336,7 @@ namespace quaveDor
 
             }
 
-            // Waits until every queued job has counted itself into BlinkTotalnum. stratBlink
+            // Waits until every queued job has counted itself into BlinkTotalnum. startBlink
             // catches failures from both device calls, so it reaches the count even when a miner
             // does not answer.
             while (Volatile.Read(ref BlinkTotalnum) != sz)
@@ -348,7 +348,7 @@ namespace quaveDor
             SetdataGridViewColumnSort("启用排序");//启用状态排序
         }
 
-        public void stratBlink(object a)
+        public void startBlink(object a)
         {
             var entry = a as ThreadEntry;
             var i = entry.i;
@@ -490,13 +490,13 @@ namespace quaveDor
             }
         }
 
-        private void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
+        private void comboBox_chaoPing_SelectedIndexChanged(object sender, EventArgs e)
         {
             var str1 = comboBox_chaoPing.SelectedItem.ToString();
             Console.WriteLine(str1);
         }
 
-        private void radioButton1_CheckedChanged(object sender, EventArgs e)
+        private void radioButton_chaoping_CheckedChanged(object sender, EventArgs e)
         {
             // The combo box can be changed only while radioButton_chaoping is checked.
             if (radioButton_chaoping.Checked)

@@ -237,7 +237,7 @@ namespace quaveDor
                 ThreadPool.SetMaxThreads(3000, 3000);
                 ThreadPool.SetMinThreads(70, 70);
                 //添加线程池队列
-                ThreadPool.QueueUserWorkItem(new WaitCallback(stratSetPool), te);
+                ThreadPool.QueueUserWorkItem(new WaitCallback(startSetPool), te);
                 SetdataGridViewRow(rowIndex, 1, "正在配置");
                 Interlocked.Increment(ref CurrSetPoolnum);
                 // Spins while more than 250 items are in flight. Each worker decrements
@@ -258,7 +258,7 @@ namespace quaveDor
         /// Work item for one miner. It tries the Ant, GoldShell and Shenma setters in turn, so the
         /// same pool settings go to whichever device type answers at that IP.
         /// </summary>
-        public void stratSetPool(object oj)
+        public void startSetPool(object oj)
         {
             ThreadEntry curtE = oj as ThreadEntry;
             int listcout = curtE.i;
@@ -270,7 +270,7 @@ namespace quaveDor
             {
                 // Each setter catches its own errors, so one failing device type does not stop the
                 // next attempt, and the row is still marked as configured.
-                stratSetAntPool(curtE);
+                startSetAntPool(curtE);
             }
             catch {
             }
@@ -278,14 +278,14 @@ namespace quaveDor
             {
                 // The returned task is not awaited. This call returns when GetInfo first yields,
                 // and the rest of the GoldShell setup may finish after the row is reported done.
-                stratSetGoldShellPool(curtE);
+                startSetGoldShellPool(curtE);
             }
             catch
             {
             }
             try
             {
-                stratSetShenmaPool(curtE);
+                startSetShenmaPool(curtE);
             }
             catch { }
             try
@@ -317,7 +317,7 @@ namespace quaveDor
         /// Reads the current Ant configuration, replaces the pool fields from the form, then writes
         /// it back.
         /// </summary>
-        public void stratSetAntPool(object oj)
+        public void startSetAntPool(object oj)
         {
             ThreadEntry curtE = oj as ThreadEntry;
             string ip = curtE.ip;
@@ -463,7 +463,7 @@ namespace quaveDor
         /// Unlike the Ant path, a pool whose checkbox is off keeps the value returned by GetInfo.
         /// The worker is also set even when the worker box is empty.
         /// </summary>
-        public void stratSetShenmaPool(object oj)
+        public void startSetShenmaPool(object oj)
         {
             ThreadEntry curtE = oj as ThreadEntry;
             string ip = curtE.ip;
@@ -540,7 +540,7 @@ namespace quaveDor
         /// <summary>
         /// GoldShell worker names use '_' separators and a three-digit last octet.
         /// </summary>
-        private async Task stratSetGoldShellPool(object oj)
+        private async Task startSetGoldShellPool(object oj)
         {
             ThreadEntry curtE = oj as ThreadEntry;
             string ip = curtE.ip;
@@ -864,7 +864,7 @@ namespace quaveDor
 
         }
 
-        private void buttonfillUp_Click_1(object sender, EventArgs e)
+        private void button_fillUp_Click(object sender, EventArgs e)
         {
             int nowNumIndexselect = 0;
             try
@@ -944,7 +944,7 @@ namespace quaveDor
 
 
 
-        private void button_changeModel(object sender, EventArgs e)
+        private void button_changeModels_Click(object sender, EventArgs e)
         {
             if (MessageBox.Show("【" + dataGridView1.SelectedCells.Count.ToString() + "台】请检查好模式，这里只改模式，不改矿池矿工\n确定修改吗？", "确定配置", MessageBoxButtons.OKCancel) == DialogResult.OK)
             {
@@ -988,7 +988,7 @@ namespace quaveDor
                 ThreadPool.SetMaxThreads(2000, 2000);
                 ThreadPool.SetMinThreads(70, 70);
                 //添加线程池队列
-                ThreadPool.QueueUserWorkItem(new WaitCallback(stratSetPoolModel), te);
+                ThreadPool.QueueUserWorkItem(new WaitCallback(startSetPoolModel), te);
                 SetdataGridViewRow(rowIndex, 1, "准备改模式");
                 Interlocked.Increment(ref CurrAntChangeModelnum);
                 // Spins while more than 1000 mode changes are pending.
@@ -1002,7 +1002,7 @@ namespace quaveDor
             //排序表格启用
             SetdataGridViewColumnSort("启用排序");
         }
-        public void stratSetPoolModel(object oj)
+        public void startSetPoolModel(object oj)
         {
             ThreadEntry curtE = oj as ThreadEntry;
             int iplength = curtE.iplength;
@@ -1011,7 +1011,7 @@ namespace quaveDor
 
             try
             {
-                stratSetAntPoolModel(curtE);
+                startSetAntPoolModel(curtE);
             }
             catch
             { }
@@ -1044,7 +1044,7 @@ namespace quaveDor
         /// Reads the Ant configuration and writes it back with only work_mode changed. Pool fields
         /// are sent as read.
         /// </summary>
-        public void stratSetAntPoolModel(object oj)
+        public void startSetAntPoolModel(object oj)
         {
             ThreadEntry curtE = oj as ThreadEntry;
             string ip = curtE.ip;
@@ -1184,7 +1184,7 @@ namespace quaveDor
                 ThreadPool.SetMaxThreads(150, 150);
                 ThreadPool.SetMinThreads(70, 70);
                 //添加线程池队列
-                ThreadPool.QueueUserWorkItem(new WaitCallback(stratSetGoldModel), te);
+                ThreadPool.QueueUserWorkItem(new WaitCallback(startSetGoldModel), te);
                 SetdataGridViewRow(rowIndex, 1, "准备改模式");
                 Interlocked.Increment(ref CurrGoldChangeModelnum);
                 // Spins while more than 1000 mode changes are pending.
@@ -1198,7 +1198,7 @@ namespace quaveDor
             SetdataGridViewColumnSort("启用排序");
         }
 
-        public void stratSetGoldModel(object oj)
+        public void startSetGoldModel(object oj)
         {
             ThreadEntry curtE = oj as ThreadEntry;
             int iplength = curtE.iplength;
@@ -1207,7 +1207,7 @@ namespace quaveDor
 
             try
             {
-                stratSetGoldShellModel(curtE);
+                startSetGoldShellModel(curtE);
             }
             catch
             { }
@@ -1235,7 +1235,7 @@ namespace quaveDor
             }
         }
 
-        public void stratSetGoldShellModel(object oj)
+        public void startSetGoldShellModel(object oj)
         {
             ThreadEntry curtE = oj as ThreadEntry;
             string ip = curtE.ip;

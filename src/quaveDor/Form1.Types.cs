@@ -39,8 +39,8 @@ namespace quaveDor
         private delegate void SetLabel_fanNum_delegate(int i, string recvStr);
         private delegate void SetLabel_pingbutong_delegate(int i, string recvStr);
         private delegate void SetLabel_zhengchang_delegate(int i, string recvStr);
-        private delegate void SetLableText_banNum_delegate(int i, string recvStr);
-        private delegate void SetLableText_minerNum_delegate(int i, string recvStr);
+        private delegate void SetLabelText_banNum_delegate(int i, string recvStr);
+        private delegate void SetLabelText_minerNum_delegate(int i, string recvStr);
         private delegate void SetPool_SetprogressBarValue_delegate(int i, string recvStr);
         private delegate void SetPool_SetprogressBar_delegate(int i, string recvStr);
         private delegate void SetdataGridViewColumnSort_delegate(string recvStr);

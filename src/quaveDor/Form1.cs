@@ -15,7 +15,7 @@ namespace quaveDor
         /// Runs on its own thread per device; param must be a ThreadEntry, and row text is updated
         /// through SetdataGridViewRow.
         /// </summary>
-        public void Update(object param)
+        public void UpdateThroughBrowser(object param)
         {
         string ip = "";
         int i=0,iplength = 0;

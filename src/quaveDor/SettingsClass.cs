@@ -15,7 +15,7 @@ namespace quaveDor
         /// <summary>
         /// 获取checkedListBox1数据
         /// </summary>
-        public ArrayList GetCheckListBoxData()
+        public ArrayList GetCheckedListBoxData()
         {
             string bb;
             ArrayList lstValues = new ArrayList();
@@ -79,7 +79,7 @@ namespace quaveDor
                 ArrayList lstValues = new ArrayList();
                 // Returns an empty list, not null, when the list box has no items. A saved empty
                 // list then clears the list box on read, just as a null one does.
-                lstValues = GetCheckListBoxData();
+                lstValues = GetCheckedListBoxData();
                 Settings.Default.CheckListBox1List = lstValues;
                 Settings.Default.textBox1 = Form1.form1.textBox1.Text.Trim();
                 Settings.Default.textBox_pool1 = Form1.form1.textBox_pool1.Text.Trim();
@@ -155,7 +155,7 @@ namespace quaveDor
                         // The text before the first full-width colon '：' is the entry's name; a
                         // text without one is all address lines.
                         string[] txtL1 = temp[2].Split(new[] { '：' }, 2);
-                        // Reverses the ';' joining done in GetCheckListBoxData, rebuilding one
+                        // Reverses the ';' joining done in GetCheckedListBoxData, rebuilding one
                         // line per segment with "\r\n". For example, "A：x;y" becomes "A：x\r\ny".
                         string[] txtL2 = txtL1[txtL1.Length - 1].Split(';');
                         string num23 = "";

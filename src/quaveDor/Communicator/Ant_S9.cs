@@ -414,7 +414,7 @@ namespace quaveDor.Communicator
             private byte[] MergeContent()
             {
                 int length = 0;
-                int postion = 0;
+                int position = 0;
 
                 // write ending 
                 string ending = "--" + boundary + "--\r\n";
@@ -435,8 +435,8 @@ namespace quaveDor.Communicator
                 //写入请求字段和文件内容 
                 foreach (byte[] content in bytesArray)
                 {
-                    content.CopyTo(requestBytes, postion);
-                    postion += content.Length;
+                    content.CopyTo(requestBytes, position);
+                    position += content.Length;
                 }
                 return requestBytes;
             }

@@ -124,7 +124,7 @@ namespace quaveDor.Communicator
         // Ip 状态
         public string network { get; set; }
         // 网络模式
-        public string getway { get; set; }
+        public string gateway { get; set; }
         // 网关
         public string dns { get; set; }
         // DNS
