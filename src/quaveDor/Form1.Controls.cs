@@ -580,7 +580,7 @@ namespace quaveDor
                 ThreadPool.SetMinThreads(70, 70);
                 ThreadPool.QueueUserWorkItem(new WaitCallback(ScanGetinfo), threadEntry);
                 Interlocked.Increment(ref CurrScannum);
-                while (CurrScannum > int.Parse("250"))
+                while (CurrScannum > 250)
                 {
                 }
             }

@@ -196,7 +196,7 @@ namespace quaveDor
                     // red.
                     if (minePool.worker1 != null)
                     {
-                        string[] vs = minePool.worker1.ToString().Split('.');
+                        string[] vs = minePool.worker1.Split('.');
                         if (vs.Length == 2)
                         {
                             string[] vs1 = vs.ToArray();
@@ -1361,7 +1361,7 @@ namespace quaveDor
                             SetdataGridViewRow(rowIndex, 21, communicateInfo.fan4);
                             if (communicateInfo.worker1 != null)
                             {
-                                string[] vs = communicateInfo.worker1.ToString().Split('.');
+                                string[] vs = communicateInfo.worker1.Split('.');
                                 if (vs.Length == 2)
                                 {
                                     // The worker check is the same as in the AntMiner path, but it

@@ -72,7 +72,7 @@ namespace quaveDor
             {
                 GoldShell goldShell = new GoldShell();
                 // Only the Checked state counts; Indeterminate leaves the algorithm unchanged.
-                if (checkBox_hashModel.CheckState.ToString().Equals("Checked"))
+                if (checkBox_hashModel.CheckState == CheckState.Checked)
                 {
                     // If no radio button is checked, algo keeps its initial value and is still
                     // passed to changeAlgo.
@@ -330,7 +330,7 @@ namespace quaveDor
                 // Holds the loop here while more than 250 blink jobs are still running, so at most
                 // about 251 are in flight at once; each startBlink decrements CurrBlinknum when it
                 // finishes.
-                while (Volatile.Read(ref CurrBlinknum) > int.Parse("250"))
+                while (Volatile.Read(ref CurrBlinknum) > 250)
                 {
                 }
 

@@ -242,7 +242,7 @@ namespace quaveDor
                 Interlocked.Increment(ref CurrSetPoolnum);
                 // Spins while more than 250 items are in flight. Each worker decrements
                 // CurrSetPoolnum when it finishes.
-                while (CurrSetPoolnum > Int32.Parse("250")) { }
+                while (CurrSetPoolnum > 250) { }
             }
             // Spins until every queued item has reported completion, then re-enables scanning and
             // sorting. If SetPoolTotalnum never reaches iplength, this thread never leaves the
@@ -339,7 +339,7 @@ namespace quaveDor
                 minePool.worker2 = "";
                 minePool.pool3 = "";
                 minePool.worker3 = "";
-                if (checkBox_pool1.CheckState.ToString().Equals("Checked"))
+                if (checkBox_pool1.CheckState == CheckState.Checked)
                 {
                     minePool.pool1 = textBox_pool1.Text.Trim();
                     if (radioButton_ip1.Checked)
@@ -370,7 +370,7 @@ namespace quaveDor
                     }
                     minePool.password1 = textBox_password1.Text.Trim();
                 }
-                if (checkBox_pool2.CheckState.ToString().Equals("Checked"))
+                if (checkBox_pool2.CheckState == CheckState.Checked)
                 {
                     minePool.pool2 = textBox_pool2.Text.Trim();
                     if (radioButton_ip2.Checked)
@@ -399,7 +399,7 @@ namespace quaveDor
                     }
                     minePool.password2 = textBox_password2.Text.Trim();
                 }
-                if (checkBox_pool3.CheckState.ToString().Equals("Checked"))
+                if (checkBox_pool3.CheckState == CheckState.Checked)
                 {
                     minePool.pool3 = textBox_pool3.Text.Trim();
                     if (radioButton_ip3.Checked)
@@ -428,7 +428,7 @@ namespace quaveDor
                     }
                     minePool.password3 = textBox_password3.Text.Trim();
                 }
-                if (checkBox_Model.CheckState.ToString().Equals("Checked"))
+                if (checkBox_Model.CheckState == CheckState.Checked)
                 {
                     // Normal gives "0" and any other choice first gives "1". The "3" and "4"
                     // checks below then override that for their own buttons.
@@ -476,7 +476,7 @@ namespace quaveDor
                 string[] SplitIp = ip.Split('.');
 
 
-                if (checkBox_pool1.CheckState.ToString().Equals("Checked"))
+                if (checkBox_pool1.CheckState == CheckState.Checked)
                 {
                     minePool.pool1 = textBox_pool1.Text.Trim();
                     if (radioButton_ip1.Checked)
@@ -493,7 +493,7 @@ namespace quaveDor
                     }
                     minePool.password1 = textBox_password1.Text.Trim();
                 }
-                if (checkBox_pool2.CheckState.ToString().Equals("Checked"))
+                if (checkBox_pool2.CheckState == CheckState.Checked)
                 {
                     minePool.pool2 = textBox_pool2.Text.Trim();
                     if (radioButton_ip2.Checked)
@@ -510,7 +510,7 @@ namespace quaveDor
                     }
                     minePool.password2 = textBox_password2.Text.Trim();
                 }
-                if (checkBox_pool3.CheckState.ToString().Equals("Checked"))
+                if (checkBox_pool3.CheckState == CheckState.Checked)
                 {
                     minePool.pool3 = textBox_pool3.Text.Trim();
                     if (radioButton_ip3.Checked)
@@ -562,7 +562,7 @@ namespace quaveDor
                 {
                     ip4 = "0" + SplitIp[3];
                 }
-                if (checkBox_pool1.CheckState.ToString().Equals("Checked"))
+                if (checkBox_pool1.CheckState == CheckState.Checked)
                 {
                     minePool.pool1 = textBox_pool1.Text.Trim();
                     if (radioButton_ip1.Checked)
@@ -579,7 +579,7 @@ namespace quaveDor
                     }
                     minePool.password1 = textBox_password1.Text.Trim();
                 }
-                if (checkBox_pool2.CheckState.ToString().Equals("Checked"))
+                if (checkBox_pool2.CheckState == CheckState.Checked)
                 {
                     minePool.pool2 = textBox_pool2.Text.Trim();
                     if (radioButton_ip2.Checked)
@@ -596,7 +596,7 @@ namespace quaveDor
                     }
                     minePool.password2 = textBox_password2.Text.Trim();
                 }
-                if (checkBox_pool3.CheckState.ToString().Equals("Checked"))
+                if (checkBox_pool3.CheckState == CheckState.Checked)
                 {
                     minePool.pool3 = textBox_pool3.Text.Trim();
                     if (radioButton_ip3.Checked)
@@ -627,7 +627,7 @@ namespace quaveDor
         /// </summary>
         private void checkBox_pool1_CheckedChanged(object sender, EventArgs e)
         {
-            if (checkBox_pool1.CheckState.ToString().Equals("Checked"))
+            if (checkBox_pool1.CheckState == CheckState.Checked)
             {
                 textBox_pool1.Enabled = true;
                 textBox_worker1.Enabled = true;
@@ -653,7 +653,7 @@ namespace quaveDor
 
         private void checkBox_pool2_CheckedChanged(object sender, EventArgs e)
         {
-            if (checkBox_pool2.CheckState.ToString().Equals("Checked"))
+            if (checkBox_pool2.CheckState == CheckState.Checked)
             {
                 textBox_pool2.Enabled = true;
                 textBox_worker2.Enabled = true;
@@ -677,7 +677,7 @@ namespace quaveDor
 
         private void checkBox_pool3_CheckedChanged(object sender, EventArgs e)
         {
-            if (checkBox_pool3.CheckState.ToString().Equals("Checked"))
+            if (checkBox_pool3.CheckState == CheckState.Checked)
             {
                 textBox_pool3.Enabled = true;
                 textBox_worker3.Enabled = true;
@@ -699,7 +699,7 @@ namespace quaveDor
 
         private void checkBox_Model_CheckedChanged(object sender, EventArgs e)
         {
-            if (checkBox_Model.CheckState.ToString().Equals("Checked"))
+            if (checkBox_Model.CheckState == CheckState.Checked)
             {
                 radioButton_normal.Enabled = true;
                 radioButton_sleep.Enabled = true;
@@ -754,7 +754,7 @@ namespace quaveDor
         {
             // Checking selects every item. Unchecking inverts each item's state instead of
             // clearing them all.
-            if (checkBox1.CheckState.ToString() == "Checked")
+            if (checkBox1.CheckState == CheckState.Checked)
             {
                 for (int i = 0; i < checkedListBox1.Items.Count; i++)
                 {
@@ -787,7 +787,7 @@ namespace quaveDor
 
         private void checkBox_textbox1_CheckStateChanged(object sender, EventArgs e)
         {
-            if (checkBox_textbox1.CheckState.ToString() == "Checked")
+            if (checkBox_textbox1.CheckState == CheckState.Checked)
             {
                 textBox1.Enabled = true;
             }
@@ -992,7 +992,7 @@ namespace quaveDor
                 SetdataGridViewRow(rowIndex, 1, "准备改模式");
                 Interlocked.Increment(ref CurrAntChangeModelnum);
                 // Spins while more than 1000 mode changes are pending.
-                while (CurrAntChangeModelnum > Int32.Parse("1000")) { }
+                while (CurrAntChangeModelnum > 1000) { }
             }
             // Waits for every queued item to report before re-enabling the controls.
             while (AntChangeModelTotalnum != iplength) { }
@@ -1058,7 +1058,7 @@ namespace quaveDor
                 string[] SplitIp = ip.Split('.');
 
 
-                if (checkBox_Model.CheckState.ToString().Equals("Checked"))
+                if (checkBox_Model.CheckState == CheckState.Checked)
                 {
                     // Mapping: normal "0", sleep "1", low power "3", overclock "4". If no button
                     // matches, the mode read from the miner is kept.
@@ -1188,7 +1188,7 @@ namespace quaveDor
                 SetdataGridViewRow(rowIndex, 1, "准备改模式");
                 Interlocked.Increment(ref CurrGoldChangeModelnum);
                 // Spins while more than 1000 mode changes are pending.
-                while (CurrGoldChangeModelnum > Int32.Parse("1000")) { }
+                while (CurrGoldChangeModelnum > 1000) { }
             }
             while (GoldChangeModelTotalnum != iplength) { }
 
@@ -1246,7 +1246,7 @@ namespace quaveDor
                 autoRouteLogin.GoldShell goldShell = new autoRouteLogin.GoldShell();
                 // Nothing is sent unless the GoldShell mode checkbox is on. The first checked
                 // option among high, balanced and low is used.
-                if (checkBox_GoldModel.CheckState.ToString().Equals("Checked"))
+                if (checkBox_GoldModel.CheckState == CheckState.Checked)
                 {
                     if (radioButton_HighModel.Checked)
                     {

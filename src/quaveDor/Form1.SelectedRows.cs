@@ -223,7 +223,7 @@ namespace quaveDor
                 // dispatches while more than 250 are pending, and minerRestart decrements the
                 // counter as each one finishes.
                 Interlocked.Increment(ref CurrRebootnum);
-                while (CurrRebootnum > int.Parse("250"))
+                while (CurrRebootnum > 250)
                 {
                 }
             }
@@ -392,7 +392,7 @@ namespace quaveDor
                 Interlocked.Increment(ref CurrScanSelectednum);
                 // At most 250 scans may be pending. ScanSelectedGetinfo is expected to decrement
                 // CurrScanSelectednum and to raise ScanSelectedTotalnum up to length.
-                while (CurrScanSelectednum > int.Parse("250"))
+                while (CurrScanSelectednum > 250)
                 {
                 }
             }
@@ -671,7 +671,7 @@ namespace quaveDor
                     k++;
                 }
                 //获取textBox1矿机ip
-                if (checkBox_textbox1.CheckState.ToString() == "Checked")
+                if (checkBox_textbox1.CheckState == CheckState.Checked)
                 {
                     string textboxIp = textBox1.Text.Trim();
                     string[] ips = textboxIp.Split('\n');

@@ -60,7 +60,7 @@ namespace quaveDor
                           // Clicking updateCheck only when the box is unchecked means settings are
                           // kept by default; the upgrade is then started with updateFile either
                           // way.
-                          if (checkBox_baoliupeizhi.CheckState.ToString().Equals("Unchecked"))
+                          if (checkBox_baoliupeizhi.CheckState == CheckState.Unchecked)
                           {
                           IWebElement button3 = driver.FindElement(By.Id("updateCheck"));
                              button3.Click();
