@@ -50,14 +50,14 @@ namespace quaveDor
                         // A range takes the form "a.b.c.d-e" and only the last octet varies, from
                         // d up to e inclusive.
                         string[] IPSplit = item.Split('-');
-                        string[] strend = IPSplit[0].Split('.');
-                        if (strend.Length == 4)
+                        string[] startOctets = IPSplit[0].Split('.');
+                        if (startOctets.Length == 4)
                         {
-                            int maxip = int.Parse(IPSplit[1]) - int.Parse(strend[3]) + 1;
-                            for (int ip4 = 0; ip4 < maxip; ip4++)
+                            int ipCount = int.Parse(IPSplit[1]) - int.Parse(startOctets[3]) + 1;
+                            for (int ip4 = 0; ip4 < ipCount; ip4++)
                             {
-                                string newip4 = (int.Parse(strend[3]) + ip4).ToString();
-                                string strip = strend[0] + "." + strend[1] + "." + strend[2] + "." + newip4;
+                                string newip4 = (int.Parse(startOctets[3]) + ip4).ToString();
+                                string strip = startOctets[0] + "." + startOctets[1] + "." + startOctets[2] + "." + newip4;
                                 // Duplicates are skipped, so overlapping ranges or repeated single
                                 // addresses keep only the first occurrence.
                                 if (NewList.IndexOf(strip) == -1)
@@ -95,15 +95,6 @@ namespace quaveDor
             string bad_chip_chain2 = "";
             string bad_chip_chain3 = "";
 
-            string fan_num = "";
-            string fan_speed_in = "";
-            string fan_speed_out = "";
-            string chain_num1 = "";
-            string ASIC_num1 = "";
-            string SPEED_ASIC_num1 = "";
-            string PLL_ASIC_num1 = "";
-            string TEMP0_num1 = "";
-            string TEMP_PIC_num1 = "";
             // Up to three matches are read, but only the first is returned. With no match the
             // result is an empty string.
             if (matchCollection.Count > 0)
@@ -131,8 +122,7 @@ namespace quaveDor
 
         private void dataGridView1_CellContentDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
-            int nowNumIndexColumn = e.RowIndex;
-            int nowNumIndexRow = e.ColumnIndex;
+            int columnIndex = e.ColumnIndex;
             string strip = "";
             // The IP and miner type come from the row of the current cell, while the column
             // checked below comes from the event.
@@ -160,11 +150,11 @@ namespace quaveDor
             // Column 1 opens port 6060 "/nonces" on the miner. Column 28 opens the update page
             // with root credentials in the URL. Any other column picks credentials from the miner
             // type text in column 2.
-            if (nowNumIndexRow == 1)
+            if (columnIndex == 1)
             {
                 url = "http://" + strip + ":6060/nonces";
             }
-            else if (nowNumIndexRow == 28)
+            else if (columnIndex == 28)
             {
                 url = "http://root:root@" + strip + "/#update";
             }
@@ -230,8 +220,7 @@ namespace quaveDor
             {
                 string nowIp = selectedCells[i].EditedFormattedValue.ToString();
                 int rowIndex = selectedCells[i].RowIndex;
-                var currentIP = dataGridView1.Rows[rowIndex].Cells[0].Value;
-                string ip = currentIP.ToString();
+                string ip = dataGridView1.Rows[rowIndex].Cells[0].Value.ToString();
                 ThreadEntry te = new ThreadEntry(i, ip, iplength, rowIndex);
                 //设置线程池 
                 ThreadPool.SetMaxThreads(3000, 3000);
@@ -261,7 +250,6 @@ namespace quaveDor
         public void startSetPool(object oj)
         {
             ThreadEntry curtE = oj as ThreadEntry;
-            int listcout = curtE.i;
             int iplength = curtE.iplength;
 
             int rowIndex = curtE.rowIndex;
@@ -808,8 +796,7 @@ namespace quaveDor
                 // and Dispose error is ignored so one dead driver does not block the rest or the
                 // closing.
                 e.Cancel = false;
-                SettingsClass SettingsClass = new SettingsClass();
-                SettingsClass.saveTheConfig();
+                new SettingsClass().saveTheConfig();
 
                 Console.WriteLine("iWebDriverList.Count" + iWebDriverList.Count.ToString());
                 Console.WriteLine("driverServiceList.Count" + driverServiceList.Count.ToString());
@@ -866,11 +853,11 @@ namespace quaveDor
 
         private void button_fillUp_Click(object sender, EventArgs e)
         {
-            int nowNumIndexselect = 0;
+            int selectedRowIndex = 0;
             try
             {
                 // With no selected cell the index stays 0, so the first row is used.
-                nowNumIndexselect = (dataGridView1.SelectedCells[0]).RowIndex;
+                selectedRowIndex = (dataGridView1.SelectedCells[0]).RowIndex;
             }
             catch (Exception ex)
             {
@@ -888,29 +875,29 @@ namespace quaveDor
 
             // Columns 22 to 27 hold pool 1, worker 1, pool 2, worker 2, pool 3 and worker 3, in
             // that order.
-            if (dataGridView1.Rows[nowNumIndexselect].Cells[22].Value != null)
+            if (dataGridView1.Rows[selectedRowIndex].Cells[22].Value != null)
             {
-                pool1 = (dataGridView1.Rows[nowNumIndexselect].Cells[22].Value).ToString();
+                pool1 = (dataGridView1.Rows[selectedRowIndex].Cells[22].Value).ToString();
             }
-            if (dataGridView1.Rows[nowNumIndexselect].Cells[23].Value != null)
+            if (dataGridView1.Rows[selectedRowIndex].Cells[23].Value != null)
             {
-                worker1 = (dataGridView1.Rows[nowNumIndexselect].Cells[23].Value).ToString();
+                worker1 = (dataGridView1.Rows[selectedRowIndex].Cells[23].Value).ToString();
             }
-            if (dataGridView1.Rows[nowNumIndexselect].Cells[24].Value != null)
+            if (dataGridView1.Rows[selectedRowIndex].Cells[24].Value != null)
             {
-                pool2 = (dataGridView1.Rows[nowNumIndexselect].Cells[24].Value).ToString();
+                pool2 = (dataGridView1.Rows[selectedRowIndex].Cells[24].Value).ToString();
             }
-            if (dataGridView1.Rows[nowNumIndexselect].Cells[25].Value != null)
+            if (dataGridView1.Rows[selectedRowIndex].Cells[25].Value != null)
             {
-                worker2 = (dataGridView1.Rows[nowNumIndexselect].Cells[25].Value).ToString();
+                worker2 = (dataGridView1.Rows[selectedRowIndex].Cells[25].Value).ToString();
             }
-            if (dataGridView1.Rows[nowNumIndexselect].Cells[26].Value != null)
+            if (dataGridView1.Rows[selectedRowIndex].Cells[26].Value != null)
             {
-                pool3 = (dataGridView1.Rows[nowNumIndexselect].Cells[26].Value).ToString();
+                pool3 = (dataGridView1.Rows[selectedRowIndex].Cells[26].Value).ToString();
             }
-            if (dataGridView1.Rows[nowNumIndexselect].Cells[27].Value != null)
+            if (dataGridView1.Rows[selectedRowIndex].Cells[27].Value != null)
             {
-                worker3 = (dataGridView1.Rows[nowNumIndexselect].Cells[27].Value).ToString();
+                worker3 = (dataGridView1.Rows[selectedRowIndex].Cells[27].Value).ToString();
             }
 
             // A worker with exactly one dot is cut back to its prefix, for example "w1.10x11x1x55"
@@ -981,8 +968,7 @@ namespace quaveDor
             {
                 string nowIp = selectedCells[i].EditedFormattedValue.ToString();
                 int rowIndex = selectedCells[i].RowIndex;
-                var currentIP = dataGridView1.Rows[rowIndex].Cells[0].Value;
-                string ip = currentIP.ToString();
+                string ip = dataGridView1.Rows[rowIndex].Cells[0].Value.ToString();
                 ThreadEntry te = new ThreadEntry(i, ip, selectedCells.Count, rowIndex);
                 //设置线程池 
                 ThreadPool.SetMaxThreads(2000, 2000);
@@ -1115,12 +1101,12 @@ namespace quaveDor
             /// <param name="strEnd">结束位置</param>
             /// <returns>返回str中strStart与strEnd中间的值</returns>
 
-            int Start, End;
-            Start = str.IndexOf(strEnd);
-            End = str.IndexOf(strStart) + strStart.Length;
+            int end, start;
+            end = str.IndexOf(strEnd);
+            start = str.IndexOf(strStart) + strStart.Length;
 
-            string strResult = str.Substring(End, Start - End);
-            return strResult;
+            return str.Substring(start, end - start);
+
         }
         public string GetMiddleValue(string str, string sta, string end)
         {
@@ -1177,8 +1163,7 @@ namespace quaveDor
             {
                 string nowIp = selectedCells[i].EditedFormattedValue.ToString();
                 int rowIndex = selectedCells[i].RowIndex;
-                var currentIP = dataGridView1.Rows[rowIndex].Cells[0].Value;
-                string ip = currentIP.ToString();
+                string ip = dataGridView1.Rows[rowIndex].Cells[0].Value.ToString();
                 ThreadEntry te = new ThreadEntry(i, ip, selectedCells.Count, rowIndex);
                 //设置线程池 
                 ThreadPool.SetMaxThreads(150, 150);
