@@ -33,14 +33,13 @@ namespace quaveDor
                     var val = dataGridView1.SelectedCells[i].EditedFormattedValue.ToString();
                     var rowIndex = dataGridView1.SelectedCells[i].RowIndex;
                     // Column 0 holds the IP that Build wrote there.
-                    var temp1 = dataGridView1.Rows[rowIndex].Cells[0].Value;
-                    var ip = temp1.ToString();
-                    var e1 = new ThreadEntry(i, ip, dataGridView1.SelectedCells.Count, rowIndex);
+                    var ip = dataGridView1.Rows[rowIndex].Cells[0].Value.ToString();
+                    var entry = new ThreadEntry(i, ip, dataGridView1.SelectedCells.Count, rowIndex);
                     // These limits apply to the whole process's thread pool and are set again on
                     // every pass; the blink run sets a maximum of 300 instead of 150.
                     ThreadPool.SetMaxThreads(150, 150);
                     ThreadPool.SetMinThreads(70, 70);
-                    ThreadPool.QueueUserWorkItem(startSetGoldHash, e1);
+                    ThreadPool.QueueUserWorkItem(startSetGoldHash, entry);
                     // The row shows "已配置" once the job is queued, before the miner replies; the
                     // changeAlgo result is not written back to the grid.
                     SetdataGridViewRow(rowIndex, 1, "已配置");
@@ -67,7 +66,6 @@ namespace quaveDor
             var entry = a as ThreadEntry;
             string ip = entry.ip;
             int rowIndex = entry.rowIndex;
-            string result = "";
             try
             {
                 GoldShell goldShell = new GoldShell();
@@ -95,7 +93,7 @@ namespace quaveDor
                         algo = textBox_coinORhash.Text.Trim();
                     }
 
-                    result = goldShell.changeAlgo(ip, algo);
+                    goldShell.changeAlgo(ip, algo);
                 }
 
 
@@ -292,9 +290,9 @@ namespace quaveDor
         {
             if (MessageBox.Show("【" + dataGridView1.SelectedCells.Count.ToString() + "台】亮灯或者灭灯\n确定修改吗？", "确定配置", MessageBoxButtons.OKCancel) == DialogResult.OK)
             {
-                Thread mySacnThread = new Thread(SetBlink_Selected);
-                mySacnThread.IsBackground = true;
-                mySacnThread.Start();
+                Thread blinkThread = new Thread(SetBlink_Selected);
+                blinkThread.IsBackground = true;
+                blinkThread.Start();
 
             }
         }
@@ -319,12 +317,11 @@ namespace quaveDor
             {
                 var val = selectedCells[i].EditedFormattedValue.ToString();
                 var rowIndex = selectedCells[i].RowIndex;
-                var temp1 = dataGridView1.Rows[rowIndex].Cells[0].Value;
-                var ip = temp1.ToString();
-                var e = new ThreadEntry(i, ip, sz, rowIndex);
+                var ip = dataGridView1.Rows[rowIndex].Cells[0].Value.ToString();
+                var entry = new ThreadEntry(i, ip, sz, rowIndex);
                 ThreadPool.SetMaxThreads(300, 300);
                 ThreadPool.SetMinThreads(70, 70);
-                ThreadPool.QueueUserWorkItem(startBlink, e);
+                ThreadPool.QueueUserWorkItem(startBlink, entry);
                 SetdataGridViewRow(rowIndex, 1, "正在配置");
                 Interlocked.Increment(ref CurrBlinknum);
                 // Holds the loop here while more than 250 blink jobs are still running, so at most
@@ -351,21 +348,20 @@ namespace quaveDor
         public void startBlink(object a)
         {
             var entry = a as ThreadEntry;
-            var i = entry.i;
             int iplength = entry.iplength;
             var rowIndex = entry.rowIndex;
-            var ip1 = entry.ip;
+            var ip = entry.ip;
 
-            string mode1 = "灭灯";
+            string blinkOn = "灭灯";
             // The device calls receive the string "True" or "False"; the initial "灭灯" is always
             // replaced.
             if (radioButton_BlinkLiang.Checked)
             {
-                mode1 = "True";
+                blinkOn = "True";
             }
             else
             {
-                mode1 = "False";
+                blinkOn = "False";
             }
 
             try
@@ -373,7 +369,7 @@ namespace quaveDor
 
                 // Every IP gets both the Ant_S9 call and the GoldShell call, each in its own try,
                 // so a failure on one still lets the other run.
-                new Ant_S9().SetAntBlink(ip1, mode1);
+                new Ant_S9().SetAntBlink(ip, blinkOn);
 
             }
             catch (Exception ee)
@@ -382,7 +378,8 @@ namespace quaveDor
             }
             try
             {
-                new GoldShell().SetGoldShellBlink(ip1, mode1);
+                new GoldShell().SetGoldShellBlink(ip, blinkOn);
+
 
             }
             catch (Exception ee)

@@ -48,29 +48,29 @@ namespace quaveDor
 
                           SetdataGridViewRow(rowIndex, 1, "浏览器升级merge固件");
 
-                          IWebElement button = driver.FindElement(By.Id("file"));
+                          IWebElement fileInput = driver.FindElement(By.Id("file"));
 
                           System.Threading.Thread.Sleep(1000);
 
-                          button.SendKeys(filePath);
+                          fileInput.SendKeys(filePath);
 
                           System.Threading.Thread.Sleep(1000);
 
-                          IWebElement button2;
+                          IWebElement updateFileButton;
                           // Clicking updateCheck only when the box is unchecked means settings are
                           // kept by default; the upgrade is then started with updateFile either
                           // way.
                           if (checkBox_baoliupeizhi.CheckState == CheckState.Unchecked)
                           {
-                          IWebElement button3 = driver.FindElement(By.Id("updateCheck"));
-                             button3.Click();
+                          IWebElement updateCheckBox = driver.FindElement(By.Id("updateCheck"));
+                             updateCheckBox.Click();
 
                         SetdataGridViewRow(rowIndex, 1, "不保留配置");
                         System.Threading.Thread.Sleep(1000);
                           }
 
-                          button2 = driver.FindElement(By.Id("updateFile"));
-                          button2.Click();
+                          updateFileButton = driver.FindElement(By.Id("updateFile"));
+                          updateFileButton.Click();
 
                   // The style is read again here, but the loop below is what decides completion;
                   // it ends only once the loading element's style contains "display: none".
