@@ -141,15 +141,14 @@ namespace quaveDor
             // grid write goes through SetdataGridViewRow.
             ThreadEntry threadEntry = o as ThreadEntry;
             int i = threadEntry.i;
-            string ip = threadEntry.ip;
-            int iplength = threadEntry.iplength;
+            string serialNumber = threadEntry.ip;
             // The serial number is placed directly in the query string. A warranty value of "0"
             // means out of warranty; any other value also fills the end-date column.
             // A failed lookup or an answer without these fields is only logged: an exception
             // left on a pool thread would end the program.
             try
             {
-                string result = Post("https://shop-repair.bitmain.com.cn/api/warranty/getWarranty?serialNumber=" + ip, "");
+                string result = Post("https://shop-repair.bitmain.com.cn/api/warranty/getWarranty?serialNumber=" + serialNumber, "");
                 dynamic definition = JsonConvert.DeserializeObject(result);
                 string warranty = definition.warranty.ToString();
                 SetdataGridViewRow(i, 1, warranty);
@@ -211,8 +210,7 @@ namespace quaveDor
                 string s = selectedCells[I].EditedFormattedValue.ToString();
                 int rowIndex = selectedCells[I].RowIndex;
                 //先获取是哪一行的ip
-                Object obj = dataGridView1.Rows[rowIndex].Cells[0].Value;
-                string ip = obj.ToString();
+                string ip = dataGridView1.Rows[rowIndex].Cells[0].Value.ToString();
                 ThreadEntry threadEntry = new ThreadEntry(I, ip, length, rowIndex);
                 ThreadPool.SetMaxThreads(1000, 1000);
                 ThreadPool.SetMinThreads(70, 70);
@@ -240,8 +238,6 @@ namespace quaveDor
         {
 
             ThreadEntry threadEntry = a as ThreadEntry;
-            string ip = threadEntry.ip;
-            int iplength = threadEntry.iplength;
 
             // Restart only hands the entry on to a second pool work item that does the actual
             // reboot.
@@ -334,8 +330,7 @@ namespace quaveDor
                 string s = selectedCells[I].EditedFormattedValue.ToString();
                 int rowIndex = selectedCells[I].RowIndex;
                 //先获取是哪一行的ip
-                Object obj = dataGridView1.Rows[rowIndex].Cells[0].Value;
-                string ip = obj.ToString();
+                string ip = dataGridView1.Rows[rowIndex].Cells[0].Value.ToString();
                 ThreadEntry threadEntry = new ThreadEntry(I, ip, length, rowIndex);
                 SetdataGridViewRow(rowIndex, 1, "正在扫描");
                 SetdataGridViewRow(rowIndex, 2, "");
@@ -476,8 +471,7 @@ namespace quaveDor
                 {
                     int rowIndex = selectedCells[I].RowIndex;
                     //先获取是哪一行的ip
-                    Object obj = dataGridView1.Rows[rowIndex].Cells[0].Value;
-                    string ip = obj.ToString();
+                    string ip = dataGridView1.Rows[rowIndex].Cells[0].Value.ToString();
                     ThreadEntry threadEntry = new ThreadEntry(I, ip, length, rowIndex, gujianPath);
                     // The limit on parallel updates comes from the batch-size box; it is read
                     // again on every pass, so edits made during an update take effect. A
@@ -520,17 +514,17 @@ namespace quaveDor
             dataGridView1.Columns["state"].HeaderText = "过保剩余天数";
             dataGridView1.Columns["model"].HeaderText = "过保日期";
             string textbox1Value = textBox1.Text.Trim();
-            string[] ips = textbox1Value.Split('\n');
-            AdddataGridViewRow(ips.Length);
-            for (int i = 0; i < ips.Length; i++)
+            string[] serialNumbers = textbox1Value.Split('\n');
+            AdddataGridViewRow(serialNumbers.Length);
+            for (int i = 0; i < serialNumbers.Length; i++)
             {
-                string ip = ips[i].Trim();
-                SetdataGridViewRow(i, 0, ip);
-                int rowIndex = i;
+                string serialNumber = serialNumbers[i].Trim();
+                SetdataGridViewRow(i, 0, serialNumber);
                 // Blank lines keep their row but start no lookup.
-                if (!(ip == "" || ip == null))
+                if (!(serialNumber == "" || serialNumber == null))
                 {
-                    ThreadEntry threadEntry = new ThreadEntry(i, ip, ips.Length, rowIndex);
+                    ThreadEntry threadEntry = new ThreadEntry(i, serialNumber, serialNumbers.Length, i);
+
                     ThreadPool.SetMaxThreads(150, 150);
                     ThreadPool.SetMinThreads(70, 70);
                     ThreadPool.QueueUserWorkItem(new WaitCallback(Query_zhibao), threadEntry);
@@ -579,40 +573,40 @@ namespace quaveDor
                             ips[j] = ips[j].Replace("x", ".");
                             ips[j] = ips[j].Replace("x", ".");
                             ips[j] = ips[j].Replace("x", ".");
-                            string[] ipHalf = ips[j].Split('.');
-                            string[] divHalf = ips[j].Split('-');
+                            string[] dotParts = ips[j].Split('.');
+                            string[] dashParts = ips[j].Split('-');
                             //多个ip
-                            if (ipHalf.Length == 4)
+                            if (dotParts.Length == 4)
                             {
                                 ipList.Add(ips[j].Trim());
                             }
                             //ip段
-                            else if (ipHalf.Length == 7 && divHalf.Length == 2)
+                            else if (dotParts.Length == 7 && dashParts.Length == 2)
                             {
-                                string[] divHalfStart = divHalf[0].Split('.');
-                                string[] divHalfEnd = divHalf[1].Split('.');
+                                string[] startParts = dashParts[0].Split('.');
+                                string[] endParts = dashParts[1].Split('.');
                                 // A start third octet above the end one yields nothing for this
                                 // line rather than an empty or negative loop.
-                                if (int.Parse(divHalfStart[2]) > int.Parse(divHalfEnd[2]))
+                                if (int.Parse(startParts[2]) > int.Parse(endParts[2]))
                                 {
                                     continue;
                                 }
-                                for (int x = 0; x < int.Parse(divHalfEnd[2]) - int.Parse(divHalfStart[2]) + 1; x++)
+                                for (int x = 0; x < int.Parse(endParts[2]) - int.Parse(startParts[2]) + 1; x++)
                                 {
-                                    string ip1 = divHalfStart[0];
-                                    string ip2 = divHalfStart[1];
-                                    string ip3 = (int.Parse(divHalfStart[2]) + x).ToString();
+                                    string ip1 = startParts[0];
+                                    string ip2 = startParts[1];
+                                    string ip3 = (int.Parse(startParts[2]) + x).ToString();
                                     string ip4 = "1";
                                     // Comparison is by string, so a start octet written with a
                                     // leading zero ("01") never matches and the start host falls
                                     // back to 1.
-                                    if (ip3.Equals(divHalfStart[2]))
+                                    if (ip3.Equals(startParts[2]))
                                     {
-                                        ip4 = divHalfStart[3];
+                                        ip4 = startParts[3];
                                     }
-                                    if (ip3.Equals(divHalfEnd[2]))
+                                    if (ip3.Equals(endParts[2]))
                                     {
-                                        ipList.Add(ip1 + "." + ip2 + "." + ip3 + "." + ip4 + "-" + divHalfEnd[3]);
+                                        ipList.Add(ip1 + "." + ip2 + "." + ip3 + "." + ip4 + "-" + endParts[3]);
                                     }
                                     else
                                     {
@@ -623,7 +617,7 @@ namespace quaveDor
                                 }
                             }
                             //快速匹配不含-
-                            else if (ipHalf.Length == 2)
+                            else if (dotParts.Length == 2)
                             {
                                 if (double.TryParse(ips[j], out suixingipSegment))
                                 {
@@ -635,13 +629,13 @@ namespace quaveDor
                                 }
                             }
                             //快速匹配 含-
-                            else if (divHalf.Length == 2)
+                            else if (dashParts.Length == 2)
                             {
-                                if (int.TryParse(divHalf[1], out kSegment) && int.TryParse(divHalf[0], out xSegment))
+                                if (int.TryParse(dashParts[1], out kSegment) && int.TryParse(dashParts[0], out xSegment))
                                 {
-                                    for (int x = 0; x < int.Parse(divHalf[1]) - int.Parse(divHalf[0]) + 1; x++)
+                                    for (int x = 0; x < int.Parse(dashParts[1]) - int.Parse(dashParts[0]) + 1; x++)
                                     {
-                                        string ip1 = (int.Parse(divHalf[0]) + x).ToString();
+                                        string ip1 = (int.Parse(dashParts[0]) + x).ToString();
                                         ipList.Add(textBox_kuaisupipei1.Text + "." + textBox_kuaisupipei2.Text + "." + ip1 + "." + textBox_kuaisupipei4.Text);
                                     }
                                 }
@@ -684,35 +678,35 @@ namespace quaveDor
                         ips[j] = ips[j].Replace("x", ".");
                         ips[j] = ips[j].Replace("x", ".");
                         ips[j] = ips[j].Replace("x", ".");
-                        string[] ipHalf = ips[j].Split('.');
-                        string[] divHalf = ips[j].Split('-');
+                        string[] dotParts = ips[j].Split('.');
+                        string[] dashParts = ips[j].Split('-');
                         //多个ip
-                        if (ipHalf.Length == 4)
+                        if (dotParts.Length == 4)
                         {
                             ipList.Add(ips[j].Trim());
                         }
                         //ip段
-                        else if (ipHalf.Length == 7 && divHalf.Length == 2)
+                        else if (dotParts.Length == 7 && dashParts.Length == 2)
                         {
-                            string[] divHalfStart = divHalf[0].Split('.');
-                            string[] divHalfEnd = divHalf[1].Split('.');
-                            if (int.Parse(divHalfStart[2]) > int.Parse(divHalfEnd[2]))
+                            string[] startParts = dashParts[0].Split('.');
+                            string[] endParts = dashParts[1].Split('.');
+                            if (int.Parse(startParts[2]) > int.Parse(endParts[2]))
                             {
                                 continue;
                             }
-                            for (int x = 0; x < int.Parse(divHalfEnd[2]) - int.Parse(divHalfStart[2]) + 1; x++)
+                            for (int x = 0; x < int.Parse(endParts[2]) - int.Parse(startParts[2]) + 1; x++)
                             {
-                                string ip1 = divHalfStart[0];
-                                string ip2 = divHalfStart[1];
-                                string ip3 = (int.Parse(divHalfStart[2]) + x).ToString();
+                                string ip1 = startParts[0];
+                                string ip2 = startParts[1];
+                                string ip3 = (int.Parse(startParts[2]) + x).ToString();
                                 string ip4 = "1";
-                                if (ip3.Equals(divHalfStart[2]))
+                                if (ip3.Equals(startParts[2]))
                                 {
-                                    ip4 = divHalfStart[3];
+                                    ip4 = startParts[3];
                                 }
-                                if (ip3.Equals(divHalfEnd[2]))
+                                if (ip3.Equals(endParts[2]))
                                 {
-                                    ipList.Add(ip1 + "." + ip2 + "." + ip3 + "." + ip4 + "-" + divHalfEnd[3]);
+                                    ipList.Add(ip1 + "." + ip2 + "." + ip3 + "." + ip4 + "-" + endParts[3]);
                                 }
                                 else
                                 {
@@ -721,7 +715,7 @@ namespace quaveDor
                             }
                         }
                         //快速匹配不含-
-                        else if (ipHalf.Length == 2)
+                        else if (dotParts.Length == 2)
                         {
                             if (double.TryParse(ips[j], out suixingipSegment))
                             {
@@ -733,13 +727,13 @@ namespace quaveDor
                             }
                         }
                         //快速匹配 含-
-                        else if (divHalf.Length == 2)
+                        else if (dashParts.Length == 2)
                         {
-                            if (int.TryParse(divHalf[1], out kSegment) && int.TryParse(divHalf[0], out xSegment))
+                            if (int.TryParse(dashParts[1], out kSegment) && int.TryParse(dashParts[0], out xSegment))
                             {
-                                for (int x = 0; x < int.Parse(divHalf[1]) - int.Parse(divHalf[0]) + 1; x++)
+                                for (int x = 0; x < int.Parse(dashParts[1]) - int.Parse(dashParts[0]) + 1; x++)
                                 {
-                                    string ip1 = (int.Parse(divHalf[0]) + x).ToString();
+                                    string ip1 = (int.Parse(dashParts[0]) + x).ToString();
                                     ipList.Add(textBox_kuaisupipei1.Text + "." + textBox_kuaisupipei2.Text + "." + ip1 + "." + textBox_kuaisupipei4.Text);
                                 }
                             }
