@@ -32,13 +32,12 @@ namespace quaveDor
         {
             string ip = "";
             int i = 0;
-            int length = 0;
             int rowIndex = 0;
             ThreadEntry threadEntry = param as ThreadEntry;
             ip = threadEntry.ip;
             i = threadEntry.i;
-            length = threadEntry.iplength;
-            rowIndex = threadEntry.rowIndex;
+            rowIndex
+ = threadEntry.rowIndex;
             // ScanTotalnum is raised to i + 1 only when it is not already greater, so it holds one
             // past the highest index seen so far.
             lock (scanTotalLock)
@@ -238,43 +237,43 @@ namespace quaveDor
                     Console.WriteLine(ex.Message);
                 }
 
-                string modelstr = "";
-                string model = "";
+                string workModeCode = "";
+                string workMode = "";
                 string autoTune = "";
                 try
                 {
                     // Maps work_mode to a label: "0" normal, "1" or "254" sleep, "3" low power,
-                    // "4" auto-tune followed by the autoTune text. Any other value leaves model
+                    // "4" auto-tune followed by the autoTune text. Any other value leaves workMode
                     // empty, apart from the exHashrate suffix.
-                    modelstr = minePool.work_mode;
-                    if (modelstr != null)
+                    workModeCode = minePool.work_mode;
+                    if (workModeCode != null)
                     {
-                        if (modelstr.Equals("0"))
+                        if (workModeCode.Equals("0"))
                         {
-                            model = "Normal正常模式";
+                            workMode = "Normal正常模式";
                         }
-                        else if (modelstr.Equals("1") || modelstr.Equals("254"))
+                        else if (workModeCode.Equals("1") || workModeCode.Equals("254"))
                         {
-                            model = "Sleep睡眠模式";
+                            workMode = "Sleep睡眠模式";
                         }
-                        else if (modelstr.Equals("3"))
+                        else if (workModeCode.Equals("3"))
                         {
-                            model = "低功耗模式";
+                            workMode = "低功耗模式";
                         }
-                        else if (modelstr.Equals("4"))
+                        else if (workModeCode.Equals("4"))
                         {
-                            model = "自动扫频模式 ";
+                            workMode = "自动扫频模式 ";
                             autoTune = minePool.autoTune;
-                            model = model + autoTune;
+                            workMode = workMode + autoTune;
                         }
                     }
 
                     // bitmainExHashrate is appended whenever it is present, whatever the mode.
                     if(minePool.bitmainExHashrate!=null)
                     {
-                        model = model + " "+minePool.bitmainExHashrate;
+                        workMode = workMode + " "+minePool.bitmainExHashrate;
                     }
-                    SetdataGridViewRow(rowIndex, 3, model);
+                    SetdataGridViewRow(rowIndex, 3, workMode);
                     
 
                 }
@@ -997,7 +996,7 @@ namespace quaveDor
                             //<温度更新>
 
                             string tem1 = "0", tem2 = "0", tem3 = "0";
-                            string chain_acs1 = "", chain_acs2 = "", chain_acs3 = "";
+                            string chainAsic1 = "", chainAsic2 = "", chainAsic3 = "";
                             string chain_sn1 = "", chain_sn2 = "", chain_sn3 = "";
                             string rate_real0 = "0", rate_real1 = "0", rate_real2 = "0";
                             foreach (Object chain in chains)
@@ -1011,14 +1010,14 @@ namespace quaveDor
                                     rate_real0 = chaindy["rate_real"].ToString();
                                     SetdataGridViewRow(rowIndex, 8, chaindy["asic_num"].ToString());
                                     SetdataGridViewRow(rowIndex, 11, (chaindy["freq_avg"].ToString()+"/"+ rate_real0));//新增显示
-                                    JArray temp_pcb = JArray.Parse(chaindy["temp_chip"].ToString());
+                                    JArray tempChip = JArray.Parse(chaindy["temp_chip"].ToString());
 
                                     // The cell shows temp_chip elements 3, 1 and 2 in that order.
                                     // The cell turns blue when element 1 is greater than element
                                     // 2.
-                                    tem1 = temp_pcb[3] + "-" + temp_pcb[1] + "-" + temp_pcb[2];
+                                    tem1 = tempChip[3] + "-" + tempChip[1] + "-" + tempChip[2];
                                     SetdataGridViewRow(rowIndex, 15, tem1);
-                                    if (Convert.ToInt32(temp_pcb[1].ToString()) > Convert.ToInt32(temp_pcb[2].ToString()))
+                                    if (Convert.ToInt32(tempChip[1].ToString()) > Convert.ToInt32(tempChip[2].ToString()))
                                     {
                                         DataGridViewCell cells = dataGridView1.Rows[rowIndex].Cells[15];
                                         cells.Style.ForeColor = Color.Blue;
@@ -1027,10 +1026,10 @@ namespace quaveDor
                                     chain_sn1 = chaindy["sn"].ToString().Trim() ;
                                     SetdataGridViewRow(rowIndex, 36, chain_sn1);//sn新增显示
 
-                                    chain_acs1 = chaindy["asic"].ToString().Trim() ;
+                                    chainAsic1 = chaindy["asic"].ToString().Trim() ;
                                     // The chip marker is put in front of the existing text. The
                                     // comma goes between the marker and the text, not at the end.
-                                    if (chain_acs1.Contains('x'))
+                                    if (chainAsic1.Contains('x'))
                                     {
                                         if (fault_code != "")
                                         {
@@ -1045,11 +1044,11 @@ namespace quaveDor
                                     rate_real1 = chaindy["rate_real"].ToString();
                                     SetdataGridViewRow(rowIndex, 9, chaindy["asic_num"].ToString());
                                     SetdataGridViewRow(rowIndex, 12, (chaindy["freq_avg"].ToString()+ "/" + rate_real1));//新增显示
-                                    JArray temp_pcb = JArray.Parse(chaindy["temp_chip"].ToString());
+                                    JArray tempChip = JArray.Parse(chaindy["temp_chip"].ToString());
 
-                                    tem2 = temp_pcb[3] + "-" + temp_pcb[1] + "-" + temp_pcb[2];
+                                    tem2 = tempChip[3] + "-" + tempChip[1] + "-" + tempChip[2];
                                     SetdataGridViewRow(rowIndex, 16, tem2);
-                                    if (Convert.ToInt32(temp_pcb[1].ToString()) > Convert.ToInt32(temp_pcb[2].ToString()))
+                                    if (Convert.ToInt32(tempChip[1].ToString()) > Convert.ToInt32(tempChip[2].ToString()))
                                     {
                                         DataGridViewCell cells = dataGridView1.Rows[rowIndex].Cells[16];
                                         cells.Style.ForeColor = Color.Blue;
@@ -1058,8 +1057,8 @@ namespace quaveDor
                                     chain_sn2 = chaindy["sn"].ToString().Trim() ;
                                     SetdataGridViewRow(rowIndex, 37, chain_sn2);//sn新增显示
 
-                                    chain_acs2 = chaindy["asic"].ToString().Trim() ;
-                                    if (chain_acs2.Contains('x'))
+                                    chainAsic2 = chaindy["asic"].ToString().Trim() ;
+                                    if (chainAsic2.Contains('x'))
                                     {
                                         if (fault_code != "")
                                         {
@@ -1073,11 +1072,11 @@ namespace quaveDor
                                     rate_real2 = chaindy["rate_real"].ToString();
                                     SetdataGridViewRow(rowIndex, 10, chaindy["asic_num"].ToString());
                                     SetdataGridViewRow(rowIndex, 13, (chaindy["freq_avg"].ToString()+ "/" + rate_real2));//新增显示
-                                    JArray temp_pcb = JArray.Parse(chaindy["temp_chip"].ToString());
+                                    JArray tempChip = JArray.Parse(chaindy["temp_chip"].ToString());
 
-                                    tem3 = temp_pcb[3] + "-" + temp_pcb[1] + "-" + temp_pcb[2];
+                                    tem3 = tempChip[3] + "-" + tempChip[1] + "-" + tempChip[2];
                                     SetdataGridViewRow(rowIndex, 17, tem3);
-                                    if (Convert.ToInt32(temp_pcb[1].ToString()) > Convert.ToInt32(temp_pcb[2].ToString()))
+                                    if (Convert.ToInt32(tempChip[1].ToString()) > Convert.ToInt32(tempChip[2].ToString()))
                                     {
                                         DataGridViewCell cells = dataGridView1.Rows[rowIndex].Cells[17];
                                         cells.Style.ForeColor = Color.Blue;
@@ -1086,8 +1085,8 @@ namespace quaveDor
                                     chain_sn3 = chaindy["sn"].ToString().Trim();
                                     SetdataGridViewRow(rowIndex, 38, chain_sn3);//sn新增显示
 
-                                    chain_acs3 = chaindy["asic"].ToString().Trim();
-                                    if (chain_acs3.Contains('x'))
+                                    chainAsic3 = chaindy["asic"].ToString().Trim();
+                                    if (chainAsic3.Contains('x'))
                                     {
                                         if (fault_code != "")
                                         {
@@ -1152,32 +1151,32 @@ namespace quaveDor
                             string[] s1 = tem1.Split(new char[] { '-' });
                             string[] s2 = tem2.Split(new char[] { '-' });
                             string[] s3 = tem3.Split(new char[] { '-' });
-                            ArrayList arrayList = new ArrayList();
+                            ArrayList temps = new ArrayList();
                             foreach (String ss1 in s1)
                             {
-                                arrayList.Add(ss1);
+                                temps.Add(ss1);
                             }
                             foreach (String ss2 in s2)
                             {
-                                arrayList.Add(ss2);
+                                temps.Add(ss2);
                             }
                             foreach (String ss3 in s3)
                             {
-                                arrayList.Add(ss3);
+                                temps.Add(ss3);
                             }
 
-                            int max2 = Convert.ToInt32(arrayList[0]);
-                            for (int ii = 0; ii < arrayList.Count; ii++)
+                            int maxTemp = Convert.ToInt32(temps[0]);
+                            for (int ii = 0; ii < temps.Count; ii++)
                             {
-                                if (max2 < Convert.ToInt32(arrayList[ii])) max2 = Convert.ToInt32(arrayList[ii]);
+                                if (maxTemp < Convert.ToInt32(temps[ii])) maxTemp = Convert.ToInt32(temps[ii]);
 
                             }
-                            SetdataGridViewRow(rowIndex, 14, Convert.ToString(max2));
+                            SetdataGridViewRow(rowIndex, 14, Convert.ToString(maxTemp));
 
                             minePool = null;
                             
                             // The mode cell is written again after the stats columns.
-                            SetdataGridViewRow(rowIndex, 3, model);
+                            SetdataGridViewRow(rowIndex, 3, workMode);
 
                         }
                     }
