@@ -52,10 +52,8 @@ namespace autoRouteLogin
                     html = result.Html;
                     if (html != "")
                     {
-                        String NowCalcForce = "0";
-                        String MAC = "";
-                        String MachineTYpe = "";
-                        dynamic JsonObject = JsonConvert.DeserializeObject(html);
+                        dynamic
+ JsonObject = JsonConvert.DeserializeObject(html);
                         if (JsonObject.model != null)
                         {
                             info.model = JsonObject.model.ToString();
@@ -256,7 +254,7 @@ namespace autoRouteLogin
                         double hash4 = 0;
                         double Speedtotal = 0;
                         string diaoban = "板坏";
-                        string hightTemp = "0";
+                        string highestTemp = "0";
                         String temp1 = "0";
                         String temp2 = "0";
                         String temp3 = "0";
@@ -338,23 +336,23 @@ namespace autoRouteLogin
                             }
                             try
                             {
-                                if (double.Parse(hightTemp) < double.Parse(temp1))
+                                if (double.Parse(highestTemp) < double.Parse(temp1))
                                 {
-                                    hightTemp = temp1;
+                                    highestTemp = temp1;
                                 }
-                                if (double.Parse(hightTemp) < double.Parse(temp2))
+                                if (double.Parse(highestTemp) < double.Parse(temp2))
                                 {
-                                    hightTemp = temp2;
+                                    highestTemp = temp2;
                                 }
-                                if (double.Parse(hightTemp) < double.Parse(temp3))
+                                if (double.Parse(highestTemp) < double.Parse(temp3))
                                 {
-                                    hightTemp = temp3;
+                                    highestTemp = temp3;
                                 }
-                                if (double.Parse(hightTemp) < double.Parse(temp4))
+                                if (double.Parse(highestTemp) < double.Parse(temp4))
                                 {
-                                    hightTemp = temp4;
+                                    highestTemp = temp4;
                                 }
-                                info.highestTemperature = hightTemp;
+                                info.highestTemperature = highestTemp;
                             }
                             catch (Exception e)
                             {
@@ -374,15 +372,15 @@ namespace autoRouteLogin
 
                             info.fault_code = "风扇启动失败";
                             info.Minerstate = "检查风扇";
-                            string Authorization = "";
+                            string token = "";
                             string resultstr = "";
 
                             string url = "http://" + ip + "/dbg/monitorlog";
                             string Referer = "http://" + ip + "/";
                             try
                             {
-                                Authorization = Login(ip);
-                                resultstr = sendGet(url, "", Referer, ip, "Bearer " + Authorization);
+                                token = Login(ip);
+                                resultstr = sendGet(url, "", Referer, ip, "Bearer " + token);
 
 
                             }
@@ -473,15 +471,15 @@ namespace autoRouteLogin
                         else if (html.Contains("\"status\":2") || html.Contains("\"status\":3"))
                         {
 
-                            string Authorization = "";
+                            string token = "";
                             string resultstr = "";
 
                             string url = "http://" + ip + "/dbg/minerinfo";
                             string Referer = "http://" + ip + "/";
                             try
                             {
-                                Authorization = Login(ip);
-                                resultstr = sendGet(url, "", Referer, ip, "Bearer " + Authorization);
+                                token = Login(ip);
+                                resultstr = sendGet(url, "", Referer, ip, "Bearer " + token);
 
 
                             }

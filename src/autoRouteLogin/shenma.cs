@@ -75,7 +75,7 @@ namespace autoRouteLogin
                         re = new Regex("cbid.table.1.mhsav\" value=\"(.+)\" />");
                         mc = re.Match(html);
                         if (mc.Groups[1].Value != "")
-                            hash = string.Format("{0:F}", mc.Groups[1].Value);
+                            hash = mc.Groups[1].Value;
                         i_CommunicateInfo.hash = (hash);
                         i_CommunicateInfo.avghash = hash;
 
@@ -306,7 +306,7 @@ namespace autoRouteLogin
             Match mc;
             //获取随机数
             Random ran = new Random();
-            String postdate = ran.Next(100000000, 999999999).ToString();
+            String randomNumber = ran.Next(100000000, 999999999).ToString();
 
             HttpHelper http = new HttpHelper();
 
@@ -347,10 +347,9 @@ namespace autoRouteLogin
                 }
 
                 item.Method = "Post";
-                item.Postdata = "token=" + token + "&_=0.0" + postdate;
+                item.Postdata = "token=" + token + "&_=0.0" + randomNumber;
                 item.URL = "https://" + ip + "/cgi-bin/luci//admin/system/reboot/call";
-                HttpResult result2 = http.GetHtml(item);
-                string html2 = result2.Html;
+                http.GetHtml(item);
             }
             catch (Exception ex)
             {
@@ -368,9 +367,6 @@ namespace autoRouteLogin
                 Regex re;
                 Match mc;
 
-                //获取随机数
-                Random ran = new Random();
-                String postdate = ran.Next(100000000, 999999999).ToString();
 
                 HttpHelper http = new HttpHelper();
 
@@ -415,8 +411,6 @@ namespace autoRouteLogin
 
                     item.Method = "Post";
 
-                    string name = "Save & Apply";
-                    String encode = HttpUtility.UrlEncode("&", Encoding.UTF8);
 
 
 
@@ -425,8 +419,7 @@ namespace autoRouteLogin
                     item.Postdata = "token=" + token + "&_=0.08632308832197877";
                     item.URL = "https://" + currIp + "/cgi-bin/luci/servicectl/restart/network,wireless";
 
-                    HttpResult result2 = http.GetHtml(item);
-                    string html2 = result2.Html;
+                    http.GetHtml(item);
 
 
                 }
@@ -453,9 +446,6 @@ namespace autoRouteLogin
                 Regex re;
                 Match mc;
 
-                //获取随机数
-                Random ran = new Random();
-                String postdate = ran.Next(100000000, 999999999).ToString();
 
                 HttpHelper http = new HttpHelper();
 
@@ -500,8 +490,6 @@ namespace autoRouteLogin
 
                     item.Method = "Post";
 
-                    string name = "Save & Apply";
-                    String encode = HttpUtility.UrlEncode("&", Encoding.UTF8);
 
 
 
@@ -510,20 +498,17 @@ namespace autoRouteLogin
                     item.Postdata = "token=" + token + "&cbi.submit=1&tab.network.lan=general&cbid.network.lan.proto=dhcp&cbid.network.lan._switch=Switchprotocol";
                     item.URL = "https://" + currIp + "/cgi-bin/luci/admin/network/network/lan";
 
-                    HttpResult result2 = http.GetHtml(item);
-                    string html2 = result2.Html;
+                    http.GetHtml(item);
 
                     item.Postdata = "token=" + token + "&cbi.submit=1&tab.network.lan=general&cbi.cbe.network.lan.ifname_single=1&cbid.network.lan.ifname_single=eth0&cbid.network.lan.proto=dhcp&cbid.network.lan.hostname=&cbi.cbe.network.lan.auto=1&cbid.network.lan.auto=1&cbi.cbe.network.lan.delegate=1&cbid.network.lan.delegate=1&cbi.cbe.network.lan.broadcast=1&cbi.cbe.network.lan.defaultroute=1&cbid.network.lan.defaultroute=1&cbi.cbe.network.lan.peerdns=1&cbid.network.lan.peerdns=1&cbid.network.lan.metric=&cbid.network.lan.clientid=&cbid.network.lan.vendorid=&cbid.network.lan.macaddr=&cbid.network.lan.mtu= &cbi.apply=Save";
                     item.URL = "https://" + currIp + "/cgi-bin/luci/admin/network/network/lan";
 
-                    HttpResult result3 = http.GetHtml(item);
-                    string html3 = result3.Html;
+                    http.GetHtml(item);
 
                     item.Postdata = "token=" + token + "&cbi.submit=1&tab.network.lan=general&cbi.cbe.network.lan.ifname_single=1&cbid.network.lan.ifname_single=eth0&cbid.network.lan.proto=dhcp&cbid.network.lan.hostname=&cbi.cbe.network.lan.auto=1&cbid.network.lan.auto=1&cbi.cbe.network.lan.delegate=1&cbid.network.lan.delegate=1&cbi.cbe.network.lan.broadcast=1&cbi.cbe.network.lan.defaultroute=1&cbid.network.lan.defaultroute=1&cbi.cbe.network.lan.peerdns=1&cbid.network.lan.peerdns=1&cbid.network.lan.metric=&cbid.network.lan.clientid=&cbid.network.lan.vendorid=&cbid.network.lan.macaddr=&cbid.network.lan.mtu= &cbi.apply=Apply";
                     item.URL = "https://" + currIp + "/cgi-bin/luci/admin/network/network/lan";
 
-                    HttpResult result4 = http.GetHtml(item);
-                    string html4 = result4.Html;
+                    http.GetHtml(item);
 
                     SetIP(currIp, "", "", "", "", "dchp");
                 }
@@ -550,7 +535,7 @@ namespace autoRouteLogin
 
             //获取随机数
             Random ran = new Random();
-            String postdate = ran.Next(100000000, 999999999).ToString();
+            String randomNumber = ran.Next(100000000, 999999999).ToString();
 
             HttpHelper http = new HttpHelper();
 
@@ -617,7 +602,7 @@ namespace autoRouteLogin
                 Console.WriteLine("worker3" + pool.worker3);
 
                 //这次分界符重新定义
-                string boundary = "---------------" + postdate;
+                string boundary = "---------------" + randomNumber;
                 byte[] boundarybytes = System.Text.Encoding.ASCII.GetBytes("--" + boundary + "\r\n");
                 byte[] endbytes = System.Text.Encoding.ASCII.GetBytes("--" + boundary + "--\r\n");
 
@@ -649,20 +634,15 @@ namespace autoRouteLogin
                 }
 
 
-                byte[] vs;
-                String contentType = "multipart/form-data; boundary=" + boundary; //这个不同，自己拼一个这样的东西
-                item.ContentType = contentType;//设置请求头
-                vs = paramByte;//参数Body
+                item.ContentType = "multipart/form-data; boundary=" + boundary; //这个不同，自己拼一个这样的东西
 
 
                 item.PostDataType = PostDataType.Byte;
                 item.PostEncoding = System.Text.Encoding.UTF8;
-                item.PostdataByte = vs;
+                item.PostdataByte = paramByte;//参数Body
 
                 //发送请求
                 result = http.GetHtml(item);
-                // 分析请求
-                string s = result.Html;
 
 
                 item.Accept = "*/*";
@@ -673,15 +653,11 @@ namespace autoRouteLogin
 
 
                 result = http.GetHtml(item);
-                // 分析请求
-                s = result.Html;
 
                 item.Method = "GET";
                 item.URL = "https://" + ip + "/cgi-bin/luci/servicectl/status?_=0." + boundary;
 
                 result = http.GetHtml(item);
-                // 分析请求
-                s = result.Html;
             }
             catch (Exception)
             {
