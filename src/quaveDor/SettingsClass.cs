@@ -17,7 +17,7 @@ namespace quaveDor
         /// </summary>
         public ArrayList GetCheckedListBoxData()
         {
-            string bb;
+            string entry;
             ArrayList lstValues = new ArrayList();
             try
             {
@@ -26,21 +26,21 @@ namespace quaveDor
                 // the entries collected before it.
                 foreach (string item in Form1.form1.checkedListBox1.Items)
                 {
-                    string item2 = "";
+                    string itemText = "";
                     // Item text is split on '\n' only. The TrimEnd below removes the '\r' left by
                     // "\r\n" line ends. For example, "A：x\r\n\r\ny" becomes "A：x;;y".
                     string[] temp = item.Split('\n');
-                    foreach (string item3 in temp)
+                    foreach (string line in temp)
                     {
-                        if (item3 != "")
+                        if (line != "")
                         {
-                            if (item2 == "")
+                            if (itemText == "")
                             {
-                              item2 +=  item3.TrimEnd('\r');
+                              itemText +=  line.TrimEnd('\r');
                             }
                             else
                             {
-                                item2 += ";" + item3.TrimEnd('\r');
+                                itemText += ";" + line.TrimEnd('\r');
                             }
                         }
                        
@@ -53,13 +53,13 @@ namespace quaveDor
                         // The state word must stay "Checked" or "unChecked" and the separator must
                         // stay ','. ReadTheConfig parses exactly this format, for example
                         // "0,Checked,A：x;y".
-                        bb = iCount.ToString() + "," + "Checked" + "," + item2;
+                        entry = iCount.ToString() + "," + "Checked" + "," + itemText;
                     }
                     else
                     {
-                        bb = iCount.ToString() + ",unChecked," + item2;
+                        entry = iCount.ToString() + ",unChecked," + itemText;
                     }
-                    lstValues.Add(bb);
+                    lstValues.Add(entry);
                     iCount++;
                 }
             }
@@ -76,10 +76,9 @@ namespace quaveDor
         {
             try
             {
-                ArrayList lstValues = new ArrayList();
                 // Returns an empty list, not null, when the list box has no items. A saved empty
                 // list then clears the list box on read, just as a null one does.
-                lstValues = GetCheckedListBoxData();
+                ArrayList lstValues = GetCheckedListBoxData();
                 Settings.Default.CheckListBox1List = lstValues;
                 Settings.Default.textBox1 = Form1.form1.textBox1.Text.Trim();
                 Settings.Default.textBox_pool1 = Form1.form1.textBox_pool1.Text.Trim();
@@ -138,8 +137,8 @@ namespace quaveDor
 
             try
             {
-                ArrayList lstValues = new ArrayList();
-                lstValues = Settings.Default.CheckListBox1List;
+                ArrayList lstValues = Settings.Default.CheckListBox1List;
+
                 if (lstValues != null)
                 {
                     // Cleared before refilling, so reading the settings twice does not duplicate
@@ -158,31 +157,31 @@ namespace quaveDor
                         // Reverses the ';' joining done in GetCheckedListBoxData, rebuilding one
                         // line per segment with "\r\n". For example, "A：x;y" becomes "A：x\r\ny".
                         string[] txtL2 = txtL1[txtL1.Length - 1].Split(';');
-                        string num23 = "";
-                        foreach (string item23 in txtL2)
+                        string itemText = "";
+                        foreach (string line in txtL2)
                         {
-                            if (num23 == "")
+                            if (itemText == "")
                             {
-                                num23 += item23;
+                                itemText += line;
                             }
                             else
                             {
-                                num23 += "\r\n" + item23;
+                                itemText += "\r\n" + line;
                             }
                         }
                         if (txtL1.Length == 2)
                         {
-                            num23 = txtL1[0] + "：" + num23;
+                            itemText = txtL1[0] + "：" + itemText;
                         }
                             // Any state other than the exact string "unChecked" restores the item
                             // as checked.
                             if (temp[1] == "unChecked")
                             {
-                                Form1.form1.checkedListBox1.Items.Add(num23, false);
+                                Form1.form1.checkedListBox1.Items.Add(itemText, false);
                             }
                             else
                             {
-                                Form1.form1.checkedListBox1.Items.Add(num23, true);
+                                Form1.form1.checkedListBox1.Items.Add(itemText, true);
                             }
                     }
                 }
