@@ -357,7 +357,7 @@ namespace autoRouteLogin
             }
         }
 
-        public void SetIP(string currIp, string newIp, string netmask, string gateway, string dnsServers, string model)
+        public void SetIP(string currIp, string newIp, string netmask, string gateway, string dnsServers, string ipMode)
         {
             try
             {
@@ -436,7 +436,7 @@ namespace autoRouteLogin
 
         }
 
-        public void ChangeIPDHCP(string currIp, string newIp, string netmask, string gateway, string dnsServers, string model)
+        public void ChangeIPDHCP(string currIp, string newIp, string netmask, string gateway, string dnsServers, string ipMode)
         {
             try
             {

@@ -29,11 +29,11 @@ namespace quaveDor
             List<int> rows = grid.SelectedCells.Cast<DataGridViewCell>().Select(c => c.RowIndex).Distinct().OrderBy(r => r).ToList();
             List<string> currIps = rows.Select(r => grid.Rows[r].Cells[0].Value.ToString()).ToList();
             string[] newIps = textBox_From2Ip.Text.Trim().Split('\n');
-            string model = radioButton_DHCP.Checked ? "DHCP" : "static";
+            string ipMode = radioButton_DHCP.Checked ? "DHCP" : "static";
             string netmask = textBox_netmask.Text.Trim();
             string gateway = textBox_gateway.Text.Trim();
             string dns = textBox_dns.Text.Trim();
-            Thread thread = new Thread(() => SetIp(rows, currIps, newIps, netmask, gateway, dns, model));
+            Thread thread = new Thread(() => SetIp(rows, currIps, newIps, netmask, gateway, dns, ipMode));
             thread.IsBackground = true;
             thread.Start();
         }
@@ -42,26 +42,26 @@ namespace quaveDor
         /// Each miner gets the AntMiner call and the WhatMiner one, as minerRestart does, so the
         /// kind need not be known.
         /// </summary>
-        public void SetIp(List<int> rows, List<string> currIps, string[] newIps, string netmask, string gateway, string dns, string model)
+        public void SetIp(List<int> rows, List<string> currIps, string[] newIps, string netmask, string gateway, string dns, string ipMode)
         {
             for (int i = 0; i < currIps.Count; i++)
             {
                 string newIp = i < newIps.Length ? newIps[i].Trim() : "";
                 try
                 {
-                    new Ant_S9().SetIP(currIps[i], newIp, netmask, gateway, dns, model);
+                    new Ant_S9().SetIP(currIps[i], newIp, netmask, gateway, dns, ipMode);
                 }
                 catch (Exception ex)
                 {
                     Console.WriteLine(ex.Message);
                 }
-                if (model == "DHCP")
+                if (ipMode == "DHCP")
                 {
-                    new shenma().ChangeIPDHCP(currIps[i], newIp, netmask, gateway, dns, model);
+                    new shenma().ChangeIPDHCP(currIps[i], newIp, netmask, gateway, dns, ipMode);
                 }
                 else
                 {
-                    new shenma().SetIP(currIps[i], newIp, netmask, gateway, dns, model);
+                    new shenma().SetIP(currIps[i], newIp, netmask, gateway, dns, ipMode);
                 }
                 Form1.form1.SetdataGridViewRow(rows[i], 1, "已配置ip");
             }

@@ -42,8 +42,8 @@ namespace quaveDor.Communicator
         /// <param name="netmask"></param>
         /// <param name="gateway"></param>
         /// <param name="dnsServers"></param>
-        /// <param name="model"></param>
-        public void SetIP(string currIp, string newIp, string netmask, string gateway, string dnsServers, string model)
+        /// <param name="ipMode"></param>
+        public void SetIP(string currIp, string newIp, string netmask, string gateway, string dnsServers, string ipMode)
         {
             try
             {
@@ -52,9 +52,9 @@ namespace quaveDor.Communicator
                 webClient.Credentials = new NetworkCredential("root", "root");
                 string postString = "";
 
-                // Any model other than exactly "DHCP" (case-sensitive) sends a static
+                // Any mode other than exactly "DHCP" (case-sensitive) sends a static
                 // configuration (ipPro 2).
-                if (model.Equals("DHCP"))
+                if (ipMode.Equals("DHCP"))
                 {
                     postString = "{\"ipHost\":\"Antminer\",\"ipPro\":1}";
                 }
@@ -154,7 +154,7 @@ namespace quaveDor.Communicator
                         autoTune = obj["bitmain-ex-hashrate"].ToString();
                     }
                 }
-                catch (Exception ssss)
+                catch (Exception)
                 {
 
                 }
@@ -291,8 +291,7 @@ namespace quaveDor.Communicator
                 postString = postString.Replace("work_mode", pool.work_mode);
 
                 postString = postString.Replace("freq_level", chaoPing);
-                string postData = postString;
-                byte[] postBytes = Encoding.UTF8.GetBytes(postData);
+                byte[] postBytes = Encoding.UTF8.GetBytes(postString);
                 webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                 webClient.Headers.Add("ContentLength", postBytes.Length.ToString());
                 Uri uri = new Uri("http://" + pool.ip + "/cgi-bin/set_miner_conf.cgi");
@@ -356,7 +355,8 @@ namespace quaveDor.Communicator
                     }
                 }
             }
-            catch (Exception exSSS)
+            catch (Exception)
+
             {
 
             }
