@@ -230,16 +230,16 @@ namespace quaveDor
             dataGridView1.Rows[row].Cells[cell].Value = recvStr;
         }
 
-        public void AdddataGridViewRow(int recvStr)
+        public void AdddataGridViewRow(int count)
         {
             if (InvokeRequired)
             {
-                Invoke(new AdddataGridViewRow_delegate(AdddataGridViewRow), recvStr);
+                Invoke(new AdddataGridViewRow_delegate(AdddataGridViewRow), count);
                 return;
             }
-            if (recvStr > 0)
+            if (count > 0)
             {
-                dataGridView1.Rows.Add(recvStr);
+                dataGridView1.Rows.Add(count);
             }
         }
 

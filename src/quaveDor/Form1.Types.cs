@@ -16,7 +16,7 @@ namespace quaveDor
 {
     public partial class Form1 : System.Windows.Forms.Form
     {
-        private delegate void AdddataGridViewRow_delegate(int recvStr);
+        private delegate void AdddataGridViewRow_delegate(int count);
         private delegate void AntChangeModel_SetprogressBarValue_delegate(int i, string recvStr);
         private delegate void AntChangeModel_SetprogressBar_delegate(int i, string recvStr);
         private delegate void Blink_SetprogressBarValue_delegate(int i, string recvStr);

@@ -18,12 +18,9 @@ namespace quaveDor
         public void UpdateThroughBrowser(object param)
         {
         string ip = "";
-        int i=0,iplength = 0;
         int rowIndex = 0;string filePath = "";
         ThreadEntry th = param as ThreadEntry;
         ip = th.ip;
-        i = th.i;
-        iplength = th.iplength;
         rowIndex = th.rowIndex;
         filePath = th.filePath;
         SetdataGridViewRow(rowIndex, 1, "准备升级");
@@ -123,8 +120,8 @@ namespace quaveDor
     public void ScanGetinfo(object param)
         {
             ThreadEntry th = param as ThreadEntry;
-            string ip = th.ip;
             int iplength = th.iplength;
+
             try
             {
                 Getinfo(param);
@@ -169,8 +166,8 @@ namespace quaveDor
         public void ScanSelectedGetinfo(object param)
         {
             ThreadEntry th = param as ThreadEntry;
-            string ip = th.ip;
             int iplength = th.iplength;
+
             try
             {
                 Getinfo(param);
