@@ -225,8 +225,8 @@ namespace quaveDor
                                 // the outer catch.
                                 if (!(ipsplit[0].Equals(vs1[0]) && ipsplit[1].Equals(vs1[1]) && ipsplit[2].Equals(vs1[2])) || !(ipsplit[3].Equals(Convert.ToInt32(vs1[3]).ToString())))
                                 {
-                                    DataGridViewCell cells = dataGridView1.Rows[rowIndex].Cells[23];
-                                    cells.Style.ForeColor = Color.Red;
+                                    DataGridViewCell cell = dataGridView1.Rows[rowIndex].Cells[23];
+                                    cell.Style.ForeColor = Color.Red;
                                 }
                             }
                         }
@@ -707,8 +707,8 @@ namespace quaveDor
                         }
                         // The highest-temperature column is painted red. Column 14 is later filled
                         // from the stats reply.
-                        DataGridViewCell cells = dataGridView1.Rows[rowIndex].Cells[14];
-                        cells.Style.ForeColor = Color.Red;
+                        DataGridViewCell cell = dataGridView1.Rows[rowIndex].Cells[14];
+                        cell.Style.ForeColor = Color.Red;
                     }
                     if (strLog.IndexOf("ERROR_TEMP_TOO_LOW") > -1)
                     {
@@ -1019,8 +1019,8 @@ namespace quaveDor
                                     SetdataGridViewRow(rowIndex, 15, tem1);
                                     if (Convert.ToInt32(tempChip[1].ToString()) > Convert.ToInt32(tempChip[2].ToString()))
                                     {
-                                        DataGridViewCell cells = dataGridView1.Rows[rowIndex].Cells[15];
-                                        cells.Style.ForeColor = Color.Blue;
+                                        DataGridViewCell cell = dataGridView1.Rows[rowIndex].Cells[15];
+                                        cell.Style.ForeColor = Color.Blue;
                                     }
 
                                     chain_sn1 = chaindy["sn"].ToString().Trim() ;
@@ -1050,8 +1050,8 @@ namespace quaveDor
                                     SetdataGridViewRow(rowIndex, 16, tem2);
                                     if (Convert.ToInt32(tempChip[1].ToString()) > Convert.ToInt32(tempChip[2].ToString()))
                                     {
-                                        DataGridViewCell cells = dataGridView1.Rows[rowIndex].Cells[16];
-                                        cells.Style.ForeColor = Color.Blue;
+                                        DataGridViewCell cell = dataGridView1.Rows[rowIndex].Cells[16];
+                                        cell.Style.ForeColor = Color.Blue;
                                     }
 
                                     chain_sn2 = chaindy["sn"].ToString().Trim() ;
@@ -1078,8 +1078,8 @@ namespace quaveDor
                                     SetdataGridViewRow(rowIndex, 17, tem3);
                                     if (Convert.ToInt32(tempChip[1].ToString()) > Convert.ToInt32(tempChip[2].ToString()))
                                     {
-                                        DataGridViewCell cells = dataGridView1.Rows[rowIndex].Cells[17];
-                                        cells.Style.ForeColor = Color.Blue;
+                                        DataGridViewCell cell = dataGridView1.Rows[rowIndex].Cells[17];
+                                        cell.Style.ForeColor = Color.Blue;
                                     }
 
                                     chain_sn3 = chaindy["sn"].ToString().Trim();
@@ -1389,8 +1389,8 @@ namespace quaveDor
                                         {
                                             if (!(ipsplit[0].Equals(vs1[0]) && ipsplit[1].Equals(vs1[1]) && ipsplit[2].Equals(vs1[2])) || !(ipsplit[3].Equals(Convert.ToInt32(vs1[3]).ToString())))
                                             {
-                                                DataGridViewCell cells = dataGridView1.Rows[rowIndex].Cells[23];
-                                                cells.Style.ForeColor = Color.Red;
+                                                DataGridViewCell cell = dataGridView1.Rows[rowIndex].Cells[23];
+                                                cell.Style.ForeColor = Color.Red;
                                             }
                                         }
                                     }
