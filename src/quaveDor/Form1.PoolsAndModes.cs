@@ -1224,8 +1224,6 @@ namespace quaveDor
         {
             ThreadEntry curtE = oj as ThreadEntry;
             string ip = curtE.ip;
-            int rowIndex = curtE.rowIndex;
-            var result = "";
             try
             {
                 autoRouteLogin.GoldShell goldShell = new autoRouteLogin.GoldShell();
@@ -1235,15 +1233,15 @@ namespace quaveDor
                 {
                     if (radioButton_HighModel.Checked)
                     {
-                        result = goldShell.HighModel(ip);
+                        goldShell.HighModel(ip);
                     }
                     else if (radioButton_PingHengModel.Checked)
                     {
-                        result = goldShell.PingHengModel(ip);
+                        goldShell.PingHengModel(ip);
                     }
                     else if (radioButton_LowModel.Checked)
                     {
-                        result = goldShell.LowModel(ip);
+                        goldShell.LowModel(ip);
                     }
                 }
 
