@@ -52,8 +52,7 @@ namespace autoRouteLogin
                     html = result.Html;
                     if (html != "")
                     {
-                        dynamic
- JsonObject = JsonConvert.DeserializeObject(html);
+                        dynamic JsonObject = JsonConvert.DeserializeObject(html);
                         if (JsonObject.model != null)
                         {
                             info.model = JsonObject.model.ToString();

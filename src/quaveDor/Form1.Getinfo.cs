@@ -36,8 +36,7 @@ namespace quaveDor
             ThreadEntry threadEntry = param as ThreadEntry;
             ip = threadEntry.ip;
             i = threadEntry.i;
-            rowIndex
- = threadEntry.rowIndex;
+            rowIndex = threadEntry.rowIndex;
             // ScanTotalnum is raised to i + 1 only when it is not already greater, so it holds one
             // past the highest index seen so far.
             lock (scanTotalLock)

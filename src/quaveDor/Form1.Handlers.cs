@@ -380,7 +380,6 @@ namespace quaveDor
             {
                 new GoldShell().SetGoldShellBlink(ip, blinkOn);
 
-
             }
             catch (Exception ee)
             {

@@ -1106,7 +1106,6 @@ namespace quaveDor
             start = str.IndexOf(strStart) + strStart.Length;
 
             return str.Substring(start, end - start);
-
         }
         public string GetMiddleValue(string str, string sta, string end)
         {

@@ -524,7 +524,6 @@ namespace quaveDor
                 if (!(serialNumber == "" || serialNumber == null))
                 {
                     ThreadEntry threadEntry = new ThreadEntry(i, serialNumber, serialNumbers.Length, i);
-
                     ThreadPool.SetMaxThreads(150, 150);
                     ThreadPool.SetMinThreads(70, 70);
                     ThreadPool.QueueUserWorkItem(new WaitCallback(Query_zhibao), threadEntry);

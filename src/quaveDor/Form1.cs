@@ -121,7 +121,6 @@ namespace quaveDor
         {
             ThreadEntry th = param as ThreadEntry;
             int iplength = th.iplength;
-
             try
             {
                 Getinfo(param);
@@ -167,7 +166,6 @@ namespace quaveDor
         {
             ThreadEntry th = param as ThreadEntry;
             int iplength = th.iplength;
-
             try
             {
                 Getinfo(param);

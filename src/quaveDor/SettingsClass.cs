@@ -138,7 +138,6 @@ namespace quaveDor
             try
             {
                 ArrayList lstValues = Settings.Default.CheckListBox1List;
-
                 if (lstValues != null)
                 {
                     // Cleared before refilling, so reading the settings twice does not duplicate

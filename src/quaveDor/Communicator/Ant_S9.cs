@@ -356,7 +356,6 @@ namespace quaveDor.Communicator
                 }
             }
             catch (Exception)
-
             {
 
             }
